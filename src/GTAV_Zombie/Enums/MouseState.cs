@@ -1,0 +1,11 @@
+namespace GTAV_Zombie.Enums
+{
+    public enum MouseState
+    {
+        Neutral,
+        Left,
+        Right,
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,7 @@
+namespace GTAV_Zombie.Enums
+{
+    public enum PickupStyle
+    {
+        Default, Rotate, Ambient
+    }
+}

@@ -1,0 +1,8 @@
+namespace GTAV_Zombie.Structs
+{
+    public struct AnimationArgs
+    {
+        public string animDict;
+        public string animName;
+    }
+}

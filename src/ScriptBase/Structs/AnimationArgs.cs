@@ -1,0 +1,9 @@
+namespace ScriptBase.Structs
+{
+    public struct AnimationArgs
+    {
+        public string animDict;
+        public string animName;
+    }
+
+}
