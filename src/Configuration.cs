@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using GTA;
 using GTA.Math;
 using GTA.Native;
+using Ini;
 
 using Network;
 using ZMStatsBackend;

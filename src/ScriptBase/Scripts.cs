@@ -136,7 +136,7 @@ namespace ScriptBase
                     return new Tuple<Vector3, float>(vehPos, 0);
                 }
             }
-            var randomPosAroundPlayer = CurrentGame.MainPlayer.Ped.GetOffsetInWorldCoords(new Vector3(Utils.GetRandomItem(Enumerable.Range(50, 100)), Utils.GetRandomItem(Enumerable.Range(50, 100)), 0f));
+            var randomPosAroundPlayer = ScriptBase.CurrentGame.MainPlayer.Ped.GetOffsetInWorldCoords(new Vector3(Utils.GetRandomItem(Enumerable.Range(50, 100)), Utils.GetRandomItem(Enumerable.Range(50, 100)), 0f));
             GetGroundZfor3DCoord(randomPosAroundPlayer, out randomPosAroundPlayer);
             return new Tuple<Vector3, float>(randomPosAroundPlayer, 0);
 

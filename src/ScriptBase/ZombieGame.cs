@@ -9,8 +9,9 @@ using ScriptBase.GameManagement;
 using ScriptBase.GameEntities;
 using ScriptBase.GameObjects;
 using ScriptBase.UIManagement;
+using UIText = ScriptBase.UIManagement.UIText;
 using ScriptBase.Structs;
-using ScriptBase.Network;
+using Network;
 using ScriptBase.Enums;
 using Player = ScriptBase.GameEntities.Player;
 

@@ -8,6 +8,7 @@
 using GTA;
 using GTA.Math;
 using ScriptBase.UIManagement;
+using UIText = ScriptBase.UIManagement.UIText;
 using System.Collections.Generic;
 using GTA.Native;
 

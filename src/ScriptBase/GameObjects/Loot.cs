@@ -16,10 +16,11 @@ using GTA.Native;
 using Keys = GTA.Control;
 
 using ScriptBase.Enums;
-using ScriptBase.Helpers;
+using static ScriptBase.Helpers;
 using ScriptBase.Pickups;
 using ScriptBase.Structs;
 using ScriptBase.UIManagement;
+using UIText = ScriptBase.UIManagement.UIText;
 
 namespace ScriptBase.GameObjects
 {

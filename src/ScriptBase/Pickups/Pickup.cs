@@ -46,7 +46,7 @@ namespace ScriptBase.Pickups
                 model.Request(1000);
             }
             return args.Style == PickupStyle.Ambient ? Function.Call<int>(Hash.CREATE_AMBIENT_PICKUP, (int)args.Type, args.Position.X, args.Position.Y, args.Position.Z, 0, args.Value, model.Hash, false, true) :
-                                     (args.Style == PickupStyle.Normal ? Function.Call<int>(Hash.CREATE_PICKUP, (int)args.Type, args.Position.X, args.Position.Y, args.Position.Z, 0, args.Value, true, model.Hash) :
+                                     (args.Style == PickupStyle.Default ? Function.Call<int>(Hash.CREATE_PICKUP, (int)args.Type, args.Position.X, args.Position.Y, args.Position.Z, 0, args.Value, true, model.Hash) :
                                      (args.Style == PickupStyle.Rotate ? Function.Call<int>(Hash.CREATE_PICKUP_ROTATE, (int)args.Type, args.Position.X, args.Position.Y, args.Position.Z, args.Rotation.X, args.Rotation.Y, args.Rotation.Z, 0, args.Value, 2, true, model.Hash) : 0));
         }
         public void Think()

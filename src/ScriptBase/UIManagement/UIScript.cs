@@ -9,9 +9,6 @@ using NativeUI;
 using ScriptBase;
 using ScriptBase.UIManagement;
 using System.Drawing;
-using static ScriptBase.UserControlManager.HelpTextManager;
-using static ScriptBase.UserControlManager.UGlyph;
-using static ScriptBase.UserControlManager.CowboyTextSweepManager;
 
 namespace ScriptBase.UIManagement
 {
