@@ -34,7 +34,8 @@ namespace Network {
             binding.ReaderQuotas.MaxBytesPerRead = 4096;
             binding.ReaderQuotas.MaxNameTableCharCount = 16384;
 
-            service = new ZMStatServiceClient (binding, new EndpointAddress (EndpointURI));
+            string uri = Configuration.ReadValue_Safe ("Network", "StatService");
+            service = new ZMStatServiceClient (binding, new EndpointAddress (string.IsNullOrEmpty (uri) ? EndpointURI : uri));
 
             if (StatService_IsConnected ()) {
                 if (!service.UserExists (uid)) {
