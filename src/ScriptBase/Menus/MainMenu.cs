@@ -247,7 +247,7 @@ namespace ScriptBase.Menus
                 else if (selectedItem == sender.MenuItems[6])
                     ToggleConfigSetting("General", "WorldPedsFight");
                 else if (selectedItem == sender.MenuItems[7])
-                    ToggleConfigSetting("HUD", "Cash");
+                    ToggleConfigSetting("HUD", "CashHUD");
 
                 // The reload runs after any settings-menu checkbox event, so UserConfig reflects
                 // the stored file rather than the checkbox state.
