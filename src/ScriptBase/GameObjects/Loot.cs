@@ -1,6 +1,6 @@
 /*
  * Spawns one weapon, ammo, armour, health or scripted-ammo pickup chosen by a LootType, and
- * expires it over time. The constructor records the spawn time and sets up a ten-step countdown.
+ * expires it over time. The constructor sets up a ten-step countdown; Create records the spawn time.
  * Create builds the matching Pickup at a position and rotation and registers the loot in
  * ObjectManager.SpawnedLoot. UpdateStatus is then called repeatedly: an uncollected pickup is
  * removed once it has lived past PickupTimeout, while a collected scripted pickup keeps running
@@ -46,7 +46,7 @@ namespace ScriptBase.GameObjects
         /// </summary>
         int _aliveTime;
         /// <summary>
-        /// Taken in the constructor rather than in Create, so age counts from construction.
+        /// Taken in Create, when the pickup appears, so age counts from then.
         /// </summary>
         int _spawnTime;
         /// <summary>
@@ -108,7 +108,6 @@ namespace ScriptBase.GameObjects
         {
             _type = type;
             _pickupObject = null;
-            _spawnTime = Game.GameTime;
             _aliveTime = 0;
 
             // The timer gets 1000 and the countdown starts at 10; the countdown only moves once
@@ -129,6 +128,7 @@ namespace ScriptBase.GameObjects
         /// </summary>
         public void Create(Vector3 position, Vector3 rotation)
         {
+            _spawnTime = Game.GameTime;
             switch (_type)
             {
                 case LootType.Ammo:
@@ -457,8 +457,8 @@ namespace ScriptBase.GameObjects
             }
             #endregion
 
-            // Age is measured from construction, not from Create; e.g. constructed at GameTime
-            // 5000 and updated at 47000 gives 42000, past PickupTimeout.
+            // Age is measured from Create; e.g. created at GameTime 5000 and updated at 47000
+            // gives 42000, past PickupTimeout.
             _aliveTime = Game.GameTime - _spawnTime;
             itemExists = true;
         }
