@@ -133,6 +133,8 @@ namespace ScriptBase.GameObjects
                     _pickupObject.MarkAsNoLongerNeeded();
                     _pickupObject.Delete();
                     _mTimer.Enabled = false;
+                    // Counted as picked up, so the expired crate is dropped and never opens.
+                    _pickedUp = true;
                     itemExists = false;
                 }
                 _aliveTime = Game.GameTime - _spawnTime;
