@@ -140,7 +140,8 @@ namespace ScriptBase.GameEntities
             {
                 if (_isLootCourier)
                 {
-                    if (_airdrop.Purchased)
+                    // Only a jet that never dropped its crate failed to reach the player.
+                    if (_airdrop.Purchased && _airdrop.PickupObject == null)
                     {
                         ScriptBase.CurrentGame.MainPlayer.AddToBalance(25000);
                         UI.Notify($"Airdrop failed to reach your location\nRefunded {25000}");
