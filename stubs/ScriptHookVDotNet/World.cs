@@ -21,7 +21,7 @@ namespace GTA
             WorldModel.Groups[hash] = name;
             return hash;
         }
-        public static void RemoveRelationshipGroup(int group) { WorldModel.Groups.Remove(group); }
+        public static void RemoveRelationshipGroup(int group) { }
         public static void SetRelationshipBetweenGroups(Relationship relationship, int group1, int group2) { }
 
         public static Ped[] GetAllPeds() => WorldModel.Peds.Select(r => new Ped(r.Handle)).ToArray();

@@ -305,6 +305,10 @@ namespace ScriptBase.Menus
                 UIMenuItem item = new UIMenuItem($"{wep.FriendlyName} - ${wep.Cost}");
 
                 PurchaseMenu<GTA.Native.WeaponHash> subMenu = new PurchaseMenu<GTA.Native.WeaponHash>(wep.Hash, wep.FriendlyName, wep.Cost);
+                subMenu.SetKey(UIMenu.MenuControls.Select, ScriptBase.UserConfig.ActivateItem);
+                subMenu.SetKey(UIMenu.MenuControls.Back, ScriptBase.UserConfig.GoBack);
+                subMenu.SetKey(UIMenu.MenuControls.Up, ScriptBase.UserConfig.ScrollUp);
+                subMenu.SetKey(UIMenu.MenuControls.Down, ScriptBase.UserConfig.ScrollDown);
                 
                 _weaponSubMenu.AddItem(item);
 
