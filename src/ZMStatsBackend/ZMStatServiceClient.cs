@@ -1,13 +1,22 @@
 // Client of the online stats service (see IZMStatService.cs), in the style of the generated WCF client,
 // with only the members NetworkStatManager calls. Written for this project. The ...Async members run the
-// synchronous call on a thread of its own (LongRunning): on a thread-pool thread, several at once starve
-// the pool that Mono's HTTP channel needs to finish them (20 concurrent updates took 12 s instead of 2 s).
+// synchronous calls one after another on a task, in the order they were made, so that a later value of a
+// stat never arrives before an earlier one; each runs on a thread of its own (LongRunning), since blocking
+// pool threads starves the pool that Mono's HTTP channel needs to finish them.
 namespace ZMStatsBackend {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class ZMStatServiceClient : System.ServiceModel.ClientBase<IZMStatService>, IZMStatService {
         public ZMStatServiceClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) :
                 base(binding, remoteAddress) {
+        }
+
+        private System.Threading.Tasks.Task pending = System.Threading.Tasks.Task.FromResult(0);
+
+        private System.Threading.Tasks.Task Queue(System.Action call) {
+            lock (this) {
+                return pending = pending.ContinueWith(previous => call(), System.Threading.Tasks.TaskContinuationOptions.LongRunning);
+            }
         }
 
         public void TryConnect() {
@@ -31,7 +40,7 @@ namespace ZMStatsBackend {
         }
 
         public System.Threading.Tasks.Task SetPlayerStatAsync(int uid, string stat, int value) {
-            return System.Threading.Tasks.Task.Factory.StartNew(() => Channel.SetPlayerStat(uid, stat, value), System.Threading.Tasks.TaskCreationOptions.LongRunning);
+            return Queue(() => Channel.SetPlayerStat(uid, stat, value));
         }
 
         public void UpdatePlayerStat(int uid, string stat, int value) {
@@ -39,7 +48,7 @@ namespace ZMStatsBackend {
         }
 
         public System.Threading.Tasks.Task UpdatePlayerStatAsync(int uid, string stat, int value) {
-            return System.Threading.Tasks.Task.Factory.StartNew(() => Channel.UpdatePlayerStat(uid, stat, value), System.Threading.Tasks.TaskCreationOptions.LongRunning);
+            return Queue(() => Channel.UpdatePlayerStat(uid, stat, value));
         }
 
         public ZMUserInfo[] GetUserStatTable() {
