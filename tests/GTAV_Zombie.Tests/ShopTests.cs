@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GTA.Math;
+using Xunit;
+
+namespace GTAV_Zombie.Tests
+{
+    /// <summary>Issue 6: the in-game shop (key Z during a game).</summary>
+    public class ShopTests
+    {
+        const int Health = 1, Ammo = 2, Airdrop = 3, Missile = 4, Armour = 5;
+
+        static int Cash(Game g) => int.Parse(g.Screen().First(l => l.StartsWith("Cash ~g~")).Substring(8));
+        static string Player(Game g) => g.Entities().First(l => l.EndsWith(" player"));
+        static string Field(string entity, string name) => entity.Split(' ').First(w => w.StartsWith(name + "=")).Substring(name.Length + 1);
+        static List<string> Jets(Game g) => g.Entities().Where(l => l.Contains(" vehicle model=lazer ")).ToList();
+        static List<string> Spikes(Game g) => g.Entities().Where(l => l.Contains(" model=prop_tyre_spike_01 ")).ToList();
+        static Vector3 Pos(string entity)
+        {
+            var p = entity.Substring(entity.IndexOf("pos=(") + 5).Split(')')[0].Split(',').Select(float.Parse).ToArray();
+            return new Vector3(p[0], p[1], p[2]);
+        }
+        /// <summary>The lines of the menu titled <paramref name="title"/> on screen, title first.</summary>
+        static List<string> Menu(Game g, string title) =>
+            g.Screen().SkipWhile(l => l != title).TakeWhile(l => !l.StartsWith("Cash ~g~") && !l.StartsWith("Round ~r~") && !l.StartsWith("+")).ToList();
+
+        static List<string> Keys(Game g, params string[] keys) => keys.SelectMany(k => g.Run("key " + k, "tick")).ToList();
+
+        /// <summary>Kills zombies over rounds and picks up the money cases until the cash reaches the amount.</summary>
+        static void Earn(Game g, int amount)
+        {
+            for (int i = 0; i < 40 && Cash(g) < amount; i++)
+                g.Run("kill group zmZombie", "tick 3", "collect all", "tick 2");
+            Assert.True(Cash(g) >= amount);
+        }
+
+        /// <summary>Opens the shop, moves to the item, selects it and answers Yes; returns the subtitles.</summary>
+        static List<string> Buy(Game g, int item)
+        {
+            g.Run("key Z", "tick");
+            int at = Menu(g, "Zombies").FindIndex(l => l.StartsWith("> ")) - 1;
+            for (; at < item; at++) Keys(g, "NumPad2");
+            for (; at > item; at--) Keys(g, "NumPad8");
+            return Keys(g, "NumPad5", "NumPad5").Where(l => l.StartsWith("[subtitle] ")).Select(l => l.Substring(11)).ToList();
+        }
+
+        [Fact]
+        public void ShopKeyOpensTheShopDuringAGameAndClosesIt()
+        {
+            using (var folder = new GameFolder())
+            {
+                var g = folder.Start();
+                g.StartGame();
+                g.Run("key Z", "tick");
+                Assert.Equal(new[] { "Zombies", "> Weapons", "~r~Buy Health - $5000", "~g~Buy Ammo - $10000",
+                    "~b~Buy Airdrop - $20000", "~o~Buy Missile - $10000", "~g~Upgrade Vehicle - $22000" }, Menu(g, "Zombies"));
+                g.Run("key Z", "tick");
+                Assert.DoesNotContain("Zombies", g.Screen());
+            }
+        }
+
+        [Fact]
+        public void WeaponsListEachCategoryAndAPurchaseGivesTheWeaponForItsPrice()
+        {
+            var categories = new[] { "Pistol,Combat Pistol,SNS Pistol,AP Pistol,AP Pistol", "Pump Shotgun,Sawed Off,Heavy Shotgun,Bullpup Shotgun",
+                "SMG,Combat PDW,Assault SMG", "Carbine Rifle,Special Carbine", "Assault Rifle", "MG,Combat MG", "Railgun,Minigun" };
+            using (var folder = new GameFolder())
+            {
+                var g = folder.Start();
+                g.StartGame();
+                Keys(g, "Z", "NumPad5");
+                foreach (var names in categories)
+                {
+                    Keys(g, "NumPad5");
+                    var expected = names.Split(',').Select(n => $"{n} - ${Resources.BuyableWeapons.First(w => w.FriendlyName == n).Cost}");
+                    Assert.Equal(expected, Menu(g, "Weapons").Skip(1).Select(l => l.TrimStart('>', ' ')));
+                    Keys(g, "Back", "NumPad2");
+                }
+                // Down from Specials wraps back to Pistols.
+                Keys(g, "NumPad5", "NumPad2", "NumPad5");
+                Assert.Equal(new[] { "Purchase Item", "Combat Pistol", "> Yes", "No" }, Menu(g, "Purchase Item"));
+                Keys(g, "NumPad2", "NumPad5");
+                Assert.Contains("> Combat Pistol - $13500", Menu(g, "Weapons"));
+                Assert.Equal(15000, Cash(g));
+
+                var bought = Keys(g, "NumPad5", "NumPad8", "NumPad5");
+                Assert.Contains("[subtitle] ~r~-13500", bought);
+                Assert.Equal(1500, Cash(g));
+                string player = Player(g);
+                Assert.Contains("CombatPistol:", Field(player, "weapons"));
+                Assert.Equal("CombatPistol", Field(player, "current"));
+
+                Keys(g, "Z", "NumPad5", "NumPad5", "NumPad2");
+                Assert.Contains("[subtitle] ~r~Low Balance!", Keys(g, "NumPad5", "NumPad5"));
+                Assert.Equal(1500, Cash(g));
+                Assert.Equal(player, Player(g));
+            }
+        }
+
+        [Fact]
+        public void HealthAndAmmoAddToThePlayerForTheirPrices()
+        {
+            using (var folder = new GameFolder())
+            {
+                var g = folder.Start();
+                g.StartGame();
+                int pistol = int.Parse(Field(Player(g), "weapons").Split(',').First(w => w.StartsWith("Pistol:")).Substring(7));
+                Assert.Equal("100", Field(Player(g), "health"));
+                Assert.Equal(new[] { "~r~-5000" }, Buy(g, Health));
+                Assert.Equal("160", Field(Player(g), "health"));
+                Assert.Equal(10000, Cash(g));
+                Assert.Equal(new[] { "~r~-10000" }, Buy(g, Ammo));
+                Assert.True(int.Parse(Field(Player(g), "weapons").Split(',').First(w => w.StartsWith("Pistol:")).Substring(7)) > pistol);
+                Assert.Equal(0, Cash(g));
+            }
+        }
+
+        [Fact]
+        public void AnAirdropSendsAFighterJetWithAPilot()
+        {
+            using (var folder = new GameFolder())
+            {
+                var g = folder.Start();
+                g.StartGame();
+                Earn(g, 20000);
+                int cash = Cash(g);
+                var before = Jets(g);
+                Assert.Equal(new[] { "~r~-20000" }, Buy(g, Airdrop));
+                // Ambient jets fly in at random too, rarely at the same moment: each new jet has its pilot.
+                var jets = Jets(g).Except(before).ToList();
+                Assert.NotEmpty(jets);
+                Assert.All(jets, jet => Assert.Contains(g.Entities(), l => l.Contains(" ped model=Pilot01SMM ") && Field(l, "vehicle") == Game.Handle(jet).ToString()));
+                Assert.Equal(cash - 20000, Cash(g));
+            }
+        }
+
+        [Fact]
+        public void AMissileStrikesWhereTheNextShotLands()
+        {
+            using (var folder = new GameFolder())
+            {
+                var g = folder.Start();
+                g.StartGame();
+                g.Run("tick");
+                var zombies = g.InGroup("zmZombie");
+                var target = zombies.First();
+                g.Run("shoot " + Game.Handle(target), "tick");
+                Assert.Contains(Game.Handle(target), g.InGroup("zmZombie").Select(Game.Handle));
+
+                Assert.Equal(new[] { "~r~-10000" }, Buy(g, Missile));
+                Assert.Equal(5000, Cash(g));
+                g.Run("shoot " + Game.Handle(target), "tick");
+                var alive = g.InGroup("zmZombie").Select(Game.Handle).ToList();
+                foreach (var z in zombies)
+                {
+                    float distance = Pos(z).DistanceTo(Pos(target));
+                    if (distance <= 2f) Assert.DoesNotContain(Game.Handle(z), alive);
+                    if (distance > 6.5f) Assert.Contains(Game.Handle(z), alive);
+                }
+
+                // The missile is spent: the next shot brings nothing down (a few ticks let a new round begin
+                // if the strike took every zombie).
+                g.Run("tick 5");
+                int other = Game.Handle(g.InGroup("zmZombie").First());
+                g.Run("shoot " + other, "tick");
+                Assert.Contains(other, g.InGroup("zmZombie").Select(Game.Handle));
+            }
+        }
+
+        [Fact]
+        public void VehicleArmourFitsSpikesToTheVehicleOnlyWhenSeatedInOne()
+        {
+            using (var folder = new GameFolder())
+            {
+                var g = folder.Start();
+                g.StartGame();
+                Earn(g, 22000);
+                int cash = Cash(g);
+                Assert.Equal(new[] { "~r~No Vehicle!" }, Buy(g, Armour));
+                Assert.Empty(Spikes(g));
+                Assert.Equal(cash, Cash(g));
+
+                g.Run("enter");
+                string vehicle = Field(Player(g), "vehicle");
+                Assert.Equal(new[] { "~r~-22000" }, Buy(g, Armour));
+                var spikes = Spikes(g);
+                Assert.NotEmpty(spikes);
+                Assert.All(spikes, s => Assert.Equal(vehicle, Field(s, "attached")));
+                Assert.Equal(cash - 22000, Cash(g));
+            }
+        }
+
+        [Fact]
+        public void EveryPurchaseWithTooLittleCashIsRefused()
+        {
+            using (var folder = new GameFolder())
+            {
+                var g = folder.Start();
+                g.StartGame();
+                g.Run("enter");
+                var jets = Jets(g);
+                Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Airdrop));
+                Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Armour));
+                Assert.Equal(jets, Jets(g));
+                Assert.Empty(Spikes(g));
+                Assert.Equal(15000, Cash(g));
+
+                Buy(g, Missile);
+                Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Missile));
+                Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Ammo));
+                Assert.Equal(5000, Cash(g));
+                Buy(g, Health);
+                string player = Player(g);
+                Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Health));
+                Assert.Equal(0, Cash(g));
+                Assert.Equal(player, Player(g));
+            }
+        }
+    }
+}
