@@ -217,5 +217,47 @@ namespace GTAV_Zombie.Tests
                 Assert.Equal(player, Player(g));
             }
         }
+        /// <summary>
+        /// No host command makes the player hold a weapon the shop does not sell, so the ammo
+        /// purchase runs here on the program's own PurchaseMenu, with the ped holding a bat.
+        /// </summary>
+        [Fact]
+        public void AmmoForAWeaponThatIsNotSoldCostsNothingAndGivesNothing()
+        {
+            using (var folder = new GameFolder(GameFolder.DefaultIni()))
+            {
+                Environment.CurrentDirectory = folder.Dir;
+                BuyAmmoHolding(GTA.Native.WeaponHash.Bat, out int batBalance, out var batLines);
+                Assert.Equal(15000, batBalance);
+                Assert.Empty(batLines);
+                BuyAmmoHolding(GTA.Native.WeaponHash.Pistol, out int pistolBalance, out var pistolLines);
+                Assert.Equal(5000, pistolBalance);
+                Assert.Equal(new[] { "[subtitle] ~r~-10000" }, pistolLines);
+            }
+        }
+
+        static void BuyAmmoHolding(GTA.Native.WeaponHash weapon, out int balance, out List<string> lines)
+        {
+            var output = new List<string>();
+            var writer = GTA.Host.Writer;
+            var saved = ScriptBase.ScriptBase.CurrentGame;
+            GTA.Host.Writer = output.Add;
+            try
+            {
+                var player = new ScriptBase.GameEntities.Player(GTA.Game.Player.Character);
+                ScriptBase.ScriptBase.CurrentGame = new ScriptBase.ZombieGame(new List<ScriptBase.GameEntities.Player> { player });
+                player.AddToBalance(15000);
+                player.Ped.Weapons.Give(weapon, 1, true, true);
+                var ammo = new ScriptBase.GameObjects.Loot(ScriptBase.Enums.LootType.Ammo);
+                new ScriptBase.Menus.PurchaseMenu<ScriptBase.GameObjects.Loot>(ammo, "Ammo", -1).CompletePurchase(ammo, -1);
+                balance = player.Balance;
+                lines = output;
+            }
+            finally
+            {
+                GTA.Host.Writer = writer;
+                ScriptBase.ScriptBase.CurrentGame = saved;
+            }
+        }
     }
 }
