@@ -12,7 +12,6 @@ namespace GTA
 {
     public static class World
     {
-
         public static Weather Weather { get => WorldModel.Weather; set => WorldModel.Weather = value; }
 
         public static int AddRelationshipGroup(string name)

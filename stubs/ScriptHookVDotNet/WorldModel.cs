@@ -59,7 +59,7 @@ namespace GTA
         {
             foreach (var type in new[] { typeof(WeaponHash), typeof(PedHash), typeof(VehicleHash), typeof(PickupType) })
                 foreach (var name in Enum.GetNames(type))
-                    names[Convert.ToInt32(unchecked((int)Convert.ToInt64(Enum.Parse(type, name))))] = name;
+                    names[unchecked((int)Convert.ToInt64(Enum.Parse(type, name)))] = name;
             PlayerHandle = Create("ped", Game.GenerateHash("player_zero"), new Vector3(0, 0, 0)).Handle;
             // A few of the game's own peds, in none of the program's groups.
             Create("ped", Game.GenerateHash("a_m_y_hipster_01"), new Vector3(12, 6, 0));
