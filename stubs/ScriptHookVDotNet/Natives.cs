@@ -65,7 +65,6 @@ namespace GTA.Native
                     if (vehicle == null) return 0;
                     var ped = WorldModel.Create("ped", I(a, 2), vehicle.Position);
                     ped.Vehicle = vehicle.Handle;
-                    ped.Seat = I(a, 3);
                     return ped.Handle;
                 }
                 case Hash.CREATE_VEHICLE:
@@ -75,7 +74,7 @@ namespace GTA.Native
                     return vehicle.Handle;
                 }
                 case Hash.SET_PED_INTO_VEHICLE:
-                    if (E(a, 0) != null && E(a, 1) != null) { E(a, 0).Vehicle = I(a, 1); E(a, 0).Seat = I(a, 2); }
+                    if (E(a, 0) != null && E(a, 1) != null) E(a, 0).Vehicle = I(a, 1);
                     return null;
                 case Hash.CREATE_AMBIENT_PICKUP:
                     return CreatePickup(I(a, 0), V(a, 1), I(a, 5), I(a, 6));

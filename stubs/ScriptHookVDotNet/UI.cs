@@ -15,21 +15,15 @@ namespace GTA
 
     public class UIText
     {
-        public string Caption { get; set; }
-        public Point Position { get; set; }
-        public float Scale { get; set; }
-        public Color Color { get; set; }
-        public Font Font { get; set; }
-        public bool Centered { get; set; }
+        readonly string caption;
 
+        /// <summary>The stand-in draws no pixels, so only the text is kept.</summary>
         public UIText(string caption, Point position, float scale, Color color, Font font, bool centered)
         {
-            Caption = caption; Position = position; Scale = scale; Color = color; Font = font; Centered = centered;
+            this.caption = caption;
         }
 
-        public UIText(string caption, Point position, float scale) : this(caption, position, scale, Color.White, Font.ChaletLondon, false) { }
-
         /// <summary>Records the text for this frame; the host's screen command prints the record.</summary>
-        public virtual void Draw() { Host.Drawn.Add(Caption); }
+        public virtual void Draw() { Host.Drawn.Add(caption); }
     }
 }

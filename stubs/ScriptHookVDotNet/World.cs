@@ -45,17 +45,16 @@ namespace GTA
         public static RaycastResult Raycast(Vector3 source, Vector3 target, IntersectOptions options)
         {
             var hit = WorldModel.Get(WorldModel.ShootTarget);
-            return hit == null ? new RaycastResult() : new RaycastResult(true, WorldModel.PositionOf(hit), new Entity(hit.Handle));
+            return hit == null ? new RaycastResult() : new RaycastResult(true, WorldModel.PositionOf(hit));
         }
 
     }
 
     public struct RaycastResult
     {
-        public RaycastResult(bool hit, Vector3 coords, Entity entity) { DitHitAnything = hit; HitCoords = coords; HitEntity = entity; }
+        public RaycastResult(bool hit, Vector3 coords) { DitHitAnything = hit; HitCoords = coords; }
         public bool DitHitAnything { get; }
         public Vector3 HitCoords { get; }
-        public Entity HitEntity { get; }
     }
 
     public static class GameplayCamera

@@ -33,7 +33,6 @@ namespace GTA
         public Dictionary<int, int> Clips = new Dictionary<int, int>();
         public int CurrentWeapon = (int)WeaponHash.Unarmed;
         public int Vehicle;
-        public int Seat;
         public int AttachedTo;
         public int Value;
     }

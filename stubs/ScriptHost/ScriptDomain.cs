@@ -140,7 +140,6 @@ namespace ScriptHost
                     var vehicle = Targets(words).FirstOrDefault(r => r.Kind == "vehicle")
                         ?? WorldModel.Create("vehicle", Game.GenerateHash("blista"), player.Position + new Vector3(2, 0, 0));
                     player.Vehicle = vehicle.Handle;
-                    player.Seat = -1;
                     break;
                 case "die":
                     WorldModel.Kill(player, 0);

@@ -21,13 +21,12 @@ namespace ScriptBase.UIManagement
         }
 
         readonly List<Slot> _slots = new List<Slot>();
-        DisplayType _displayType;
         string[] _columns = new string[0];
         string _title = "";
 
+        /// <summary>There is one display type: the rows drawn as text.</summary>
         public void SetDisplayType(DisplayType displayType)
         {
-            _displayType = displayType;
         }
 
         public void SetColumns(string column1, string column2, string column3, string column4)
