@@ -179,7 +179,7 @@ namespace ScriptBase.GameEntities
                         _mTimer.Enabled = false;
                     }
                     else if (_ped.IsDead) {
-                        if (_airdrop.Purchased) {
+                        if (_airdrop.Purchased && _airdrop.PickupObject == null) {
                             Player ply = ScriptBase.CurrentGame.Players.Find(item => item.Ped == Game.Player.Character);
                             ply.AddToBalance(25000);
                             UI.Notify($"Airdrop failed to reach your location\nRefunded {25000}");
