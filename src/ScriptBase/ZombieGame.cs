@@ -350,8 +350,6 @@ namespace ScriptBase
 
         public void UpdateAmbientJets()
         {
-            if (!ScriptBase.UserConfig.WorldPedsFight) return;
-
             for (int i = ambientJets.Count - 1; i > -1; i--)
             {
                 if (!ambientJets[i].Exists)
@@ -359,6 +357,8 @@ namespace ScriptBase
                 else
                     ambientJets[i].UpdateStatus();
             }
+
+            if (!ScriptBase.UserConfig.WorldPedsFight) return;
 
             if (ambientJetTimer.Enabled == true)
             {
