@@ -203,7 +203,7 @@ namespace ScriptBase.GameEntities
             missile.BeginRoutine();
         }
 
-        public void GiveVehicleArmour()
+        public bool GiveVehicleArmour()
         {
             bool ped_in_vehicle = _ped.IsInVehicle();
 
@@ -214,7 +214,7 @@ namespace ScriptBase.GameEntities
                 if (hashes.Contains(new Model("prop_tyre_spike_01").Hash))
                 {
                     UI.Notify("Upgrade already added.");
-                    return;
+                    return false;
                 }
                 Vehicle vehicle = Game.Player.Character.CurrentVehicle;
                 Model spikeTire = new Model("prop_tyre_spike_01");
@@ -302,7 +302,9 @@ namespace ScriptBase.GameEntities
                     tire = World.CreateProp(spikeTire, workOutPos, false, false);
                     tire.AttachTo(vehicle, -1, workOutRot, new Vector3(0, 180, 0));
                 }
+                return true;
             }
+            return false;
         }
 
         public bool GiveWeaponComponent(WeaponComponent component)

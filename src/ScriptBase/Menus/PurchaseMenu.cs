@@ -145,9 +145,11 @@ namespace ScriptBase.Menus
             {
                 if (ScriptBase.CurrentGame.MainPlayer.Ped.IsInVehicle())
                 {
-                    ScriptBase.CurrentGame.MainPlayer.GiveVehicleArmour();
-                    ScriptBase.CurrentGame.MainPlayer.RemoveFromBalance(cost);
-                    UI.ShowSubtitle(string.Format("{0}-{1}", "~r~", cost));
+                    if (ScriptBase.CurrentGame.MainPlayer.GiveVehicleArmour())
+                    {
+                        ScriptBase.CurrentGame.MainPlayer.RemoveFromBalance(cost);
+                        UI.ShowSubtitle(string.Format("{0}-{1}", "~r~", cost));
+                    }
                 }
                 else
                 {
