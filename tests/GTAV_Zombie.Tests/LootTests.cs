@@ -35,7 +35,7 @@ namespace GTAV_Zombie.Tests
         }
 
         /// <summary>Moves the jets to the player and ticks until each has dropped its crate.</summary>
-        static List<int> Drop(Game g, params int[] jets)
+        internal static List<int> Drop(Game g, params int[] jets)
         {
             g.Run(jets.Select(j => $"move {j} {H(Player(g))}").ToArray());
             for (int i = 0; i < 200; i++)
@@ -48,7 +48,7 @@ namespace GTAV_Zombie.Tests
         }
 
         /// <summary>Collects the crate; returns the loot pickup that appears.</summary>
-        static string Open(Game g, int crate)
+        internal static string Open(Game g, int crate)
         {
             var before = Pickups(g).Select(H).ToList();
             g.Run($"collect {crate}", "tick");

@@ -117,21 +117,29 @@ namespace GTAV_Zombie.Tests
         }
 
         [Fact]
-        public void AnAirdropSendsAFighterJetWithAPilot()
+        public void AnAirdropSendsAFighterJetWithAPilotEvenWithWorldPedsFightOffAndKeepsItsPriceOnceTheCrateDropped()
         {
-            using (var folder = new GameFolder())
+            using (var folder = new GameFolder(GameFolder.DefaultIni("WorldPedsFight", "false")))
             {
                 var g = folder.Start();
                 g.StartGame();
                 Earn(g, 20000);
                 int cash = Cash(g);
-                var before = Jets(g);
+                Assert.Empty(Jets(g));
                 Assert.Equal(new[] { "~r~-20000" }, Buy(g, Airdrop));
-                // Ambient jets fly in at random too, rarely at the same moment: each new jet has its pilot.
-                var jets = Jets(g).Except(before).ToList();
-                Assert.NotEmpty(jets);
-                Assert.All(jets, jet => Assert.Contains(g.Entities(), l => l.Contains(" ped model=Pilot01SMM ") && Field(l, "vehicle") == Game.Handle(jet).ToString()));
+                int jet = Game.Handle(Jets(g).Single());
+                string pilot = g.Entities().Single(l => l.Contains(" ped model=Pilot01SMM "));
+                Assert.Equal(jet.ToString(), Field(pilot, "vehicle"));
                 Assert.Equal(cash - 20000, Cash(g));
+
+                // The setting keeps ambient jets away, not the bought one: it drops its crate near the
+                // player, and a pilot shot down after that refunds nothing.
+                int crate = LootTests.Drop(g, jet).Single();
+                var lines = g.Run("kill " + Game.Handle(pilot), "tick 2");
+                Assert.Null(g.Entities().FirstOrDefault(l => Game.Handle(l) == jet));
+                Assert.DoesNotContain(lines, l => l.Contains("Airdrop failed"));
+                Assert.Equal(cash - 20000, Cash(g));
+                Assert.Contains(" pickup ", LootTests.Open(g, crate));
             }
         }
 
@@ -169,13 +177,13 @@ namespace GTAV_Zombie.Tests
         }
 
         [Fact]
-        public void VehicleArmourFitsSpikesToTheVehicleOnlyWhenSeatedInOne()
+        public void VehicleArmourFitsSpikesOnceAndOnlyWhenSeatedInAVehicle()
         {
             using (var folder = new GameFolder())
             {
                 var g = folder.Start();
                 g.StartGame();
-                Earn(g, 22000);
+                Earn(g, 44000);
                 int cash = Cash(g);
                 Assert.Equal(new[] { "~r~No Vehicle!" }, Buy(g, Armour));
                 Assert.Empty(Spikes(g));
@@ -187,6 +195,12 @@ namespace GTAV_Zombie.Tests
                 var spikes = Spikes(g);
                 Assert.NotEmpty(spikes);
                 Assert.All(spikes, s => Assert.Equal(vehicle, Field(s, "attached")));
+                Assert.Equal(cash - 22000, Cash(g));
+
+                // Spikes already fitted: a second purchase takes nothing.
+                Assert.Empty(Buy(g, Armour));
+                Assert.Contains("[notify] Upgrade already added.", g.Output);
+                Assert.Equal(spikes.Count, Spikes(g).Count);
                 Assert.Equal(cash - 22000, Cash(g));
             }
         }
