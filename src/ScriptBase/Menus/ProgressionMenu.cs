@@ -157,16 +157,17 @@ namespace ScriptBase.Menus
             };
 
             //If too many menus, one foreach loop would do that -- dont want to use another, so this works
-            _menus.ToList().ForEach(x => {
-
-                x.SetKey(UIMenu.MenuControls.Select, ScriptBase.UserConfig.ActivateItem);
-                x.SetKey(UIMenu.MenuControls.Back, ScriptBase.UserConfig.GoBack);
-                x.SetKey(UIMenu.MenuControls.Up, ScriptBase.UserConfig.ScrollUp);
-                x.SetKey(UIMenu.MenuControls.Down, ScriptBase.UserConfig.ScrollDown);
-
-            });
+            _menus.ToList().ForEach(SetMenuKeys);
 
             _mainPool.ToList().AddRange(_menus);
+        }
+
+        static void SetMenuKeys(UIMenu menu)
+        {
+            menu.SetKey(UIMenu.MenuControls.Select, ScriptBase.UserConfig.ActivateItem);
+            menu.SetKey(UIMenu.MenuControls.Back, ScriptBase.UserConfig.GoBack);
+            menu.SetKey(UIMenu.MenuControls.Up, ScriptBase.UserConfig.ScrollUp);
+            menu.SetKey(UIMenu.MenuControls.Down, ScriptBase.UserConfig.ScrollDown);
         }
 
         void OnTick(object sender, EventArgs e)
@@ -305,10 +306,7 @@ namespace ScriptBase.Menus
                 UIMenuItem item = new UIMenuItem($"{wep.FriendlyName} - ${wep.Cost}");
 
                 PurchaseMenu<GTA.Native.WeaponHash> subMenu = new PurchaseMenu<GTA.Native.WeaponHash>(wep.Hash, wep.FriendlyName, wep.Cost);
-                subMenu.SetKey(UIMenu.MenuControls.Select, ScriptBase.UserConfig.ActivateItem);
-                subMenu.SetKey(UIMenu.MenuControls.Back, ScriptBase.UserConfig.GoBack);
-                subMenu.SetKey(UIMenu.MenuControls.Up, ScriptBase.UserConfig.ScrollUp);
-                subMenu.SetKey(UIMenu.MenuControls.Down, ScriptBase.UserConfig.ScrollDown);
+                SetMenuKeys(subMenu);
                 
                 _weaponSubMenu.AddItem(item);
 
