@@ -17,7 +17,6 @@ namespace GTAV_Zombie.Tests;
 public class GameCourseTests
 {
     static RoundInfo Info(int round) { RoundController.GetRoundInfo(round, out var info); return info; }
-    static int Cash(Game game) => int.Parse(game.Screen().Select(l => Regex.Match(l, @"^Cash ~g~(-?\d+)$")).First(m => m.Success).Groups[1].Value);
     static double[] Pos(string entity) => Regex.Match(entity, @"pos=\(([^)]*)\)").Groups[1].Value.Split(',').Select(double.Parse).ToArray();
     static bool Exists(Game game, string entity) => game.Entities().Any(l => l.StartsWith("[entity] " + Game.Handle(entity) + " "));
 
@@ -53,7 +52,7 @@ public class GameCourseTests
         using var folder = new GameFolder();
         var game = Started(folder);
         RoundInfo first = Info(0), second = Info(1);
-        var player = Pos(game.Entities().First(l => l.EndsWith(" player")));
+        var player = Pos(game.Player());
         var zombies = game.InGroup("zmZombie");
         Assert.InRange(zombies.Count, first.MaxSpawnedEnemies, first.MaxSpawnedEnemies + 1);
         Assert.All(zombies, z => Assert.InRange(Math.Sqrt(Pos(z).Zip(player, (a, b) => (a - b) * (a - b)).Sum()), 0, 60));
@@ -88,16 +87,16 @@ public class GameCourseTests
         Assert.Contains("+100", screen);
         var civilian = game.Entities().First(l => l.Contains(" ped ") && l.Contains(" group=none "));
         game.Run("kill " + Game.Handle(civilian), "tick", "tick");
-        Assert.Equal(15000, Cash(game));
+        Assert.Equal(15000, game.Cash());
 
         var moneyCase = KillUntilMoneyCase(game, out int kills);
         Assert.DoesNotContain(" blip=none ", moneyCase);
         game.Run("collect " + Game.Handle(moneyCase), "tick 4");
-        int cash = Cash(game);
+        int cash = game.Cash();
         Assert.Contains(cash - (15000 + 100 * kills), new[] { 2000, 3000, 5000 });
         Assert.False(Exists(game, moneyCase));
         game.Run("tick 5");
-        Assert.Equal(cash, Cash(game));
+        Assert.Equal(cash, game.Cash());
     }
 
     [Fact]

@@ -87,6 +87,9 @@ namespace GTAV_Zombie.Tests
         public string World() => Run("list").First(l => l.StartsWith("[world] "));
         public List<string> InGroup(string group) => Entities().Where(l => l.Contains(" alive ") && l.Contains("group=" + group + " ")).ToList();
         public static int Handle(string entityLine) => int.Parse(entityLine.Split(' ')[1]);
+        public static string Field(string entity, string name) => entity.Split(' ').First(w => w.StartsWith(name + "=")).Substring(name.Length + 1);
+        public string Player() => Entities().First(l => l.EndsWith(" player"));
+        public int Cash() => int.Parse(Screen().First(l => l.StartsWith("Cash ~g~")).Substring(8));
 
         /// <summary>Opens the pre-game menu and selects Start Game.</summary>
         public void StartGame()

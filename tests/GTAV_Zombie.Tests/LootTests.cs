@@ -14,12 +14,9 @@ namespace GTAV_Zombie.Tests
             ["WeaponCombatPistol"] = "Combat Pistol", ["WeaponGrenade"] = "Grenade", ["WeaponMolotov"] = "Molotov", ["WeaponHeavySniper"] = "Heavy Sniper" };
 
         static int H(string entity) => Game.Handle(entity);
-        static string Field(string entity, string name) => entity.Split(' ').First(w => w.StartsWith(name + "=")).Substring(name.Length + 1);
         static List<string> Pickups(Game g) => g.Entities().Where(l => l.Contains(" pickup ")).ToList();
         static List<int> Jets(Game g) => g.Entities().Where(l => l.Contains(" vehicle model=lazer ")).Select(H).ToList();
         static string Entity(Game g, int handle) => g.Entities().FirstOrDefault(l => H(l) == handle);
-        static string Player(Game g) => g.Entities().First(l => l.EndsWith(" player"));
-        static int Cash(Game g) => int.Parse(g.Screen().First(l => l.StartsWith("Cash ~g~")).Substring(8));
 
         /// <summary>Ticks until a new jet flies in (4% each 10 s; 500 tries miss with p &lt; 2e-9).</summary>
         static int NewJet(Game g)
@@ -37,7 +34,7 @@ namespace GTAV_Zombie.Tests
         /// <summary>Moves the jets to the player and ticks until each has dropped its crate.</summary>
         internal static List<int> Drop(Game g, params int[] jets)
         {
-            g.Run(jets.Select(j => $"move {j} {H(Player(g))}").ToArray());
+            g.Run(jets.Select(j => $"move {j} {H(g.Player())}").ToArray());
             for (int i = 0; i < 200; i++)
             {
                 var crates = Pickups(g).Where(l => l.Contains(" model=prop_box_wood05a ")).Select(H).ToList();
@@ -59,11 +56,9 @@ namespace GTAV_Zombie.Tests
         /// (the bought one, and rarely an ambient one that flew in at the same moment).</summary>
         static List<int> EarnAndBuyAirdrop(Game g)
         {
-            for (int i = 0; i < 40 && Cash(g) < 20000; i++)
-                g.Run("kill group zmZombie", "tick 3", "collect all", "tick 2");
+            ShopTests.Earn(g, 20000);
             var known = Jets(g);
-            foreach (var key in new[] { "Z", "NumPad2", "NumPad2", "NumPad2", "NumPad5", "NumPad5" }) g.Run("key " + key, "tick");
-            Assert.Contains("[subtitle] ~r~-20000", g.Output);
+            Assert.Equal(new[] { "~r~-20000" }, ShopTests.Buy(g, ShopTests.Airdrop));
             return Jets(g).Except(known).ToList();
         }
 
@@ -75,15 +70,15 @@ namespace GTAV_Zombie.Tests
                 var g = folder.Start();
                 g.StartGame();
                 int jet = NewJet(g);
-                Assert.Contains("[notify] Airdrop Inbound", g.Run($"move {jet} {H(Player(g))}", "tick"));
+                Assert.Contains("[notify] Airdrop Inbound", g.Run($"move {jet} {H(g.Player())}", "tick"));
                 g.Run("tick 145");
                 Assert.DoesNotContain(Pickups(g), l => l.Contains("prop_box_wood05a"));
                 g.Run("tick 10");
                 string crate = Pickups(g).Single(l => l.Contains(" model=prop_box_wood05a "));
-                Assert.Equal("351/flashing", Field(crate, "blip"));
-                Assert.Equal(Field(Entity(g, jet), "pos"), Field(crate, "pos"));
+                Assert.Equal("351/flashing", Game.Field(crate, "blip"));
+                Assert.Equal(Game.Field(Entity(g, jet), "pos"), Game.Field(crate, "pos"));
                 string loot = Open(g, H(crate));
-                Assert.Equal(Field(crate, "pos").Split(',')[0], Field(loot, "pos").Split(',')[0]);
+                Assert.Equal(Game.Field(crate, "pos").Split(',')[0], Game.Field(loot, "pos").Split(',')[0]);
             }
         }
 
@@ -98,11 +93,11 @@ namespace GTAV_Zombie.Tests
                 for (int i = 0; i < 12 && loot == null; i++)
                 {
                     string l = Open(g, Drop(g, NewJet(g)).Single());
-                    if (PlainLoot.ContainsKey(Field(l, "model"))) loot = l;
+                    if (PlainLoot.ContainsKey(Game.Field(l, "model"))) loot = l;
                 }
                 Assert.NotNull(loot);
                 var lines = g.Run($"collect {H(loot)}", "tick 100", "screen");
-                Assert.Equal(new[] { "[notify] +" + PlainLoot[Field(loot, "model")] }, lines.Where(l => l.StartsWith("[notify] +")));
+                Assert.Equal(new[] { "[notify] +" + PlainLoot[Game.Field(loot, "model")] }, lines.Where(l => l.StartsWith("[notify] +")));
                 Assert.DoesNotContain(lines, l => l.Contains("Expires"));
             }
         }
@@ -119,7 +114,7 @@ namespace GTAV_Zombie.Tests
                 {
                     string loot = Open(g, Drop(g, NewJet(g)).Single());
                     var got = g.Run($"collect {H(loot)}", "tick").First(l => l.StartsWith("[notify] +")).Substring(10);
-                    if (!PlainLoot.ContainsKey(Field(loot, "model"))) name = got;
+                    if (!PlainLoot.ContainsKey(Game.Field(loot, "model"))) name = got;
                 }
                 Assert.NotNull(name);
                 Shoot(g, name, true);
@@ -141,15 +136,15 @@ namespace GTAV_Zombie.Tests
             for (int i = 0; i < 5 && g.InGroup("zmZombie").Count == 0; i++) g.Run("tick"); // a new round after a sweep
             int zombie = H(g.InGroup("zmZombie").First());
             g.Run($"shoot {zombie}");
-            string clip = Field(Player(g), "weapons");
+            string clip = Game.Field(g.Player(), "weapons");
             g.Run("tick");
-            string hit = Entity(g, zombie), player = Player(g);
+            string hit = Entity(g, zombie), player = g.Player();
             if (name == "Infinite Ammo")
-                Assert.Equal(acts, Field(player, "weapons").Contains("/clip12") && clip.Contains("/clip11"));
+                Assert.Equal(acts, Game.Field(player, "weapons").Contains("/clip12") && clip.Contains("/clip11"));
             else
                 Assert.Equal(acts, hit.Contains(" dead "));
             if (name == "Vanishing Ammo") Assert.Equal(acts, hit.EndsWith(" invisible"));
-            if (acts && name != "Infinite Ammo" && name != "Vanishing Ammo") Assert.Equal("1", Field(hit, "killer"));
+            if (acts && name != "Infinite Ammo" && name != "Vanishing Ammo") Assert.Equal("1", Game.Field(hit, "killer"));
         }
 
         [Fact]
@@ -181,7 +176,7 @@ namespace GTAV_Zombie.Tests
                 var jets = EarnAndBuyAirdrop(g);
                 jets.Add(ambient);
                 var crates = Drop(g, jets.ToArray());
-                int cash = Cash(g);
+                int cash = g.Cash();
 
                 var lines = new List<string>();
                 var countdown = new List<string>();
@@ -199,13 +194,13 @@ namespace GTAV_Zombie.Tests
                 Assert.Equal(crates.Count, lines.Count(l => l == "[notify] Airdrop Expired"));
                 Assert.Equal(1, lines.Count(l => l == "[notify] Refunded 25000"));
                 Assert.All(crates, c => Assert.Null(Entity(g, c)));
-                Assert.Equal(cash + 25000, Cash(g));
+                Assert.Equal(cash + 25000, g.Cash());
 
                 // The bought jet did drop its crate, so giving up later refunds nothing more.
                 lines = g.Run("tick 3600");
                 Assert.All(jets, j => Assert.Null(Entity(g, j)));
                 Assert.DoesNotContain(lines, l => l.Contains("Airdrop failed"));
-                Assert.Equal(cash + 25000, Cash(g));
+                Assert.Equal(cash + 25000, g.Cash());
             }
         }
 
@@ -218,14 +213,14 @@ namespace GTAV_Zombie.Tests
                 g.StartGame();
                 int ambient = NewJet(g);
                 int bought = EarnAndBuyAirdrop(g).First();
-                int cash = Cash(g);
+                int cash = g.Cash();
                 var lines = g.Run("tick 3400");
                 Assert.NotNull(Entity(g, bought));
                 lines.AddRange(g.Run("tick 200"));
                 Assert.Null(Entity(g, bought));
                 Assert.Null(Entity(g, ambient));
                 Assert.Equal(new[] { "[notify] Airdrop failed to reach your location\nRefunded 25000" }, lines.Where(l => l.Contains("Airdrop failed")));
-                Assert.Equal(cash + 25000, Cash(g));
+                Assert.Equal(cash + 25000, g.Cash());
             }
         }
     }

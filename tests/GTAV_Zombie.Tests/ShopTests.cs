@@ -9,11 +9,8 @@ namespace GTAV_Zombie.Tests
     /// <summary>Issue 6: the in-game shop (key Z during a game).</summary>
     public class ShopTests
     {
-        const int Health = 1, Ammo = 2, Airdrop = 3, Missile = 4, Armour = 5;
+        internal const int Health = 1, Ammo = 2, Airdrop = 3, Missile = 4, Armour = 5;
 
-        static int Cash(Game g) => int.Parse(g.Screen().First(l => l.StartsWith("Cash ~g~")).Substring(8));
-        static string Player(Game g) => g.Entities().First(l => l.EndsWith(" player"));
-        static string Field(string entity, string name) => entity.Split(' ').First(w => w.StartsWith(name + "=")).Substring(name.Length + 1);
         static List<string> Jets(Game g) => g.Entities().Where(l => l.Contains(" vehicle model=lazer ")).ToList();
         static List<string> Spikes(Game g) => g.Entities().Where(l => l.Contains(" model=prop_tyre_spike_01 ")).ToList();
         static Vector3 Pos(string entity)
@@ -28,15 +25,15 @@ namespace GTAV_Zombie.Tests
         static List<string> Keys(Game g, params string[] keys) => keys.SelectMany(k => g.Run("key " + k, "tick")).ToList();
 
         /// <summary>Kills zombies over rounds and picks up the money cases until the cash reaches the amount.</summary>
-        static void Earn(Game g, int amount)
+        internal static void Earn(Game g, int amount)
         {
-            for (int i = 0; i < 40 && Cash(g) < amount; i++)
+            for (int i = 0; i < 40 && g.Cash() < amount; i++)
                 g.Run("kill group zmZombie", "tick 3", "collect all", "tick 2");
-            Assert.True(Cash(g) >= amount);
+            Assert.True(g.Cash() >= amount);
         }
 
         /// <summary>Opens the shop, moves to the item, selects it and answers Yes; returns the subtitles.</summary>
-        static List<string> Buy(Game g, int item)
+        internal static List<string> Buy(Game g, int item)
         {
             g.Run("key Z", "tick");
             int at = Menu(g, "Zombies").FindIndex(l => l.StartsWith("> ")) - 1;
@@ -82,19 +79,19 @@ namespace GTAV_Zombie.Tests
                 Assert.Equal(new[] { "Purchase Item", "Combat Pistol", "> Yes", "No" }, Menu(g, "Purchase Item"));
                 Keys(g, "NumPad2", "NumPad5");
                 Assert.Contains("> Combat Pistol - $13500", Menu(g, "Weapons"));
-                Assert.Equal(15000, Cash(g));
+                Assert.Equal(15000, g.Cash());
 
                 var bought = Keys(g, "NumPad5", "NumPad8", "NumPad5");
                 Assert.Contains("[subtitle] ~r~-13500", bought);
-                Assert.Equal(1500, Cash(g));
-                string player = Player(g);
-                Assert.Contains("CombatPistol:", Field(player, "weapons"));
-                Assert.Equal("CombatPistol", Field(player, "current"));
+                Assert.Equal(1500, g.Cash());
+                string player = g.Player();
+                Assert.Contains("CombatPistol:", Game.Field(player, "weapons"));
+                Assert.Equal("CombatPistol", Game.Field(player, "current"));
 
                 Keys(g, "Z", "NumPad5", "NumPad5", "NumPad2");
                 Assert.Contains("[subtitle] ~r~Low Balance!", Keys(g, "NumPad5", "NumPad5"));
-                Assert.Equal(1500, Cash(g));
-                Assert.Equal(player, Player(g));
+                Assert.Equal(1500, g.Cash());
+                Assert.Equal(player, g.Player());
             }
         }
 
@@ -105,14 +102,14 @@ namespace GTAV_Zombie.Tests
             {
                 var g = folder.Start();
                 g.StartGame();
-                int pistol = int.Parse(Field(Player(g), "weapons").Split(',').First(w => w.StartsWith("Pistol:")).Substring(7));
-                Assert.Equal("100", Field(Player(g), "health"));
+                int pistol = int.Parse(Game.Field(g.Player(), "weapons").Split(',').First(w => w.StartsWith("Pistol:")).Substring(7));
+                Assert.Equal("100", Game.Field(g.Player(), "health"));
                 Assert.Equal(new[] { "~r~-5000" }, Buy(g, Health));
-                Assert.Equal("160", Field(Player(g), "health"));
-                Assert.Equal(10000, Cash(g));
+                Assert.Equal("160", Game.Field(g.Player(), "health"));
+                Assert.Equal(10000, g.Cash());
                 Assert.Equal(new[] { "~r~-10000" }, Buy(g, Ammo));
-                Assert.True(int.Parse(Field(Player(g), "weapons").Split(',').First(w => w.StartsWith("Pistol:")).Substring(7)) > pistol);
-                Assert.Equal(0, Cash(g));
+                Assert.True(int.Parse(Game.Field(g.Player(), "weapons").Split(',').First(w => w.StartsWith("Pistol:")).Substring(7)) > pistol);
+                Assert.Equal(0, g.Cash());
             }
         }
 
@@ -124,13 +121,13 @@ namespace GTAV_Zombie.Tests
                 var g = folder.Start();
                 g.StartGame();
                 Earn(g, 20000);
-                int cash = Cash(g);
+                int cash = g.Cash();
                 Assert.Empty(Jets(g));
                 Assert.Equal(new[] { "~r~-20000" }, Buy(g, Airdrop));
                 int jet = Game.Handle(Jets(g).Single());
                 string pilot = g.Entities().Single(l => l.Contains(" ped model=Pilot01SMM "));
-                Assert.Equal(jet.ToString(), Field(pilot, "vehicle"));
-                Assert.Equal(cash - 20000, Cash(g));
+                Assert.Equal(jet.ToString(), Game.Field(pilot, "vehicle"));
+                Assert.Equal(cash - 20000, g.Cash());
 
                 // The setting keeps ambient jets away, not the bought one: it drops its crate near the
                 // player, and a pilot shot down after that refunds nothing.
@@ -138,7 +135,7 @@ namespace GTAV_Zombie.Tests
                 var lines = g.Run("kill " + Game.Handle(pilot), "tick 2");
                 Assert.Null(g.Entities().FirstOrDefault(l => Game.Handle(l) == jet));
                 Assert.DoesNotContain(lines, l => l.Contains("Airdrop failed"));
-                Assert.Equal(cash - 20000, Cash(g));
+                Assert.Equal(cash - 20000, g.Cash());
                 Assert.Contains(" pickup ", LootTests.Open(g, crate));
             }
         }
@@ -157,7 +154,7 @@ namespace GTAV_Zombie.Tests
                 Assert.Contains(Game.Handle(target), g.InGroup("zmZombie").Select(Game.Handle));
 
                 Assert.Equal(new[] { "~r~-10000" }, Buy(g, Missile));
-                Assert.Equal(5000, Cash(g));
+                Assert.Equal(5000, g.Cash());
                 g.Run("shoot " + Game.Handle(target), "tick");
                 var alive = g.InGroup("zmZombie").Select(Game.Handle).ToList();
                 foreach (var z in zombies)
@@ -184,24 +181,24 @@ namespace GTAV_Zombie.Tests
                 var g = folder.Start();
                 g.StartGame();
                 Earn(g, 44000);
-                int cash = Cash(g);
+                int cash = g.Cash();
                 Assert.Equal(new[] { "~r~No Vehicle!" }, Buy(g, Armour));
                 Assert.Empty(Spikes(g));
-                Assert.Equal(cash, Cash(g));
+                Assert.Equal(cash, g.Cash());
 
                 g.Run("enter");
-                string vehicle = Field(Player(g), "vehicle");
+                string vehicle = Game.Field(g.Player(), "vehicle");
                 Assert.Equal(new[] { "~r~-22000" }, Buy(g, Armour));
                 var spikes = Spikes(g);
                 Assert.NotEmpty(spikes);
-                Assert.All(spikes, s => Assert.Equal(vehicle, Field(s, "attached")));
-                Assert.Equal(cash - 22000, Cash(g));
+                Assert.All(spikes, s => Assert.Equal(vehicle, Game.Field(s, "attached")));
+                Assert.Equal(cash - 22000, g.Cash());
 
                 // Spikes already fitted: a second purchase takes nothing.
                 Assert.Empty(Buy(g, Armour));
                 Assert.Contains("[notify] Upgrade already added.", g.Output);
                 Assert.Equal(spikes.Count, Spikes(g).Count);
-                Assert.Equal(cash - 22000, Cash(g));
+                Assert.Equal(cash - 22000, g.Cash());
             }
         }
 
@@ -218,17 +215,17 @@ namespace GTAV_Zombie.Tests
                 Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Armour));
                 Assert.Equal(jets, Jets(g));
                 Assert.Empty(Spikes(g));
-                Assert.Equal(15000, Cash(g));
+                Assert.Equal(15000, g.Cash());
 
                 Buy(g, Missile);
                 Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Missile));
                 Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Ammo));
-                Assert.Equal(5000, Cash(g));
+                Assert.Equal(5000, g.Cash());
                 Buy(g, Health);
-                string player = Player(g);
+                string player = g.Player();
                 Assert.Equal(new[] { "~r~Low Balance!" }, Buy(g, Health));
-                Assert.Equal(0, Cash(g));
-                Assert.Equal(player, Player(g));
+                Assert.Equal(0, g.Cash());
+                Assert.Equal(player, g.Player());
             }
         }
         /// <summary>
