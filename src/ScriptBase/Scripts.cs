@@ -65,7 +65,7 @@ namespace ScriptBase
             else if(rand == 1)
             {
                 x = Function.Call<float>(Hash.GET_RANDOM_FLOAT_IN_RANGE, 450.0f, 700.0f);
-                y = Function.Call<float>(Hash.GET_RANDOM_FLOAT_IN_RANGE, 100.0f, 100.0f);
+                y = Function.Call<float>(Hash.GET_RANDOM_FLOAT_IN_RANGE, -100.0f, 100.0f);
             }
             else if (rand == 2)
             {
@@ -94,7 +94,7 @@ namespace ScriptBase
             else if (rand == 1)
             {
                 x = Function.Call<float>(Hash.GET_RANDOM_FLOAT_IN_RANGE, 50.0f, 200.0f) * multiplier;
-                y = Function.Call<float>(Hash.GET_RANDOM_FLOAT_IN_RANGE, 50.0f, 50.0f) * multiplier;
+                y = Function.Call<float>(Hash.GET_RANDOM_FLOAT_IN_RANGE, -50.0f, 50.0f) * multiplier;
             }
             else if (rand == 2)
             {
@@ -155,6 +155,7 @@ namespace ScriptBase
 
                 if (!(Function.Call<bool>(Hash.IS_POINT_OBSCURED_BY_A_MISSION_ENTITY, vehPos.X, vehPos.Y, vehPos.Z, 5.0, 5.0, 5.0, 0)))
                 {
+                    spawnEntity.Position = vehPos;
                     if (!entitiesInSight.Any(item => Function.Call<bool>(Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT, item.Ped.Handle, spawnEntity.Handle)))
                     {
                         spawnEntity.Position = vehPos;
@@ -198,16 +199,15 @@ namespace ScriptBase
                 Function.Call(Hash.REQUEST_NAMED_PTFX_ASSET, "scr_indep_fireworks");
                 Function.Call(Hash.REQUEST_ANIM_DICT, "anim@mp_fireworks");
             }
+            while (!Function.Call<bool>(Hash.HAS_NAMED_PTFX_ASSET_LOADED, "scr_indep_fireworks")) Script.Wait(0);
 
+            Function.Call(Hash.SET_PARTICLE_FX_NON_LOOPED_COLOUR, color.R / 255f, color.G / 255f, color.B / 255f);
             Function.Call(Hash._SET_PTFX_ASSET_NEXT_CALL, "scr_indep_fireworks");
 
             Function.Call<int>(Hash.START_PARTICLE_FX_NON_LOOPED_AT_COORD, fireworkname,
                 position.X, position.Y, position.Z,
                 0, 0, 0, 1.0f, // Rotation x/y/z, Scale
                 0, 0, 0);
-
-
-            Function.Call(Hash.SET_PARTICLE_FX_NON_LOOPED_COLOUR, (float)color.R, (float)color.G, (float)color.B);
 
         }
 
@@ -249,7 +249,7 @@ namespace ScriptBase
         {
             var entityID =  Function.Call<int>(unchecked((Hash)0xF162E133B4E7A675), ped);
             Function.Call(unchecked((Hash)0x9F3480FE65DB31B5), ped, entityID);
-            World.SetRelationshipBetweenGroups(relationship, ped.RelationshipGroup, ped.RelationshipGroup);
+            World.SetRelationshipBetweenGroups(relationship, player.RelationshipGroup, ped.RelationshipGroup);
 
         }
 
@@ -314,7 +314,7 @@ namespace ScriptBase
             if (!Function.Call<bool>(Hash.HAS_CLIP_SET_LOADED, clipset))
             {
                 Function.Call(Hash.REQUEST_CLIP_SET, clipset);
-                if (!Function.Call<bool>(Hash.HAS_CLIP_SET_LOADED, clipset))
+                while (!Function.Call<bool>(Hash.HAS_CLIP_SET_LOADED, clipset))
                     Script.Wait(0);
             }
         }

@@ -38,6 +38,7 @@ namespace ScriptBase
             {
                 if (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, animArg.animDict))
                     Function.Call(Hash.REQUEST_ANIM_DICT, animArg.animDict);
+                while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, animArg.animDict)) Script.Wait(0);
                 Function.Call(Hash.TASK_PLAY_ANIM, 0, animArg.animDict, animArg.animName, 8.0f, 0, -1, 48, 0, 0, 0, 0);
             }
             

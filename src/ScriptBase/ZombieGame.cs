@@ -261,7 +261,7 @@ namespace ScriptBase
                 {
                     int wave = mRoundInfo.KillsToProgress < mRoundInfo.MaxSpawnedEnemies ?
                         mRoundInfo.KillsToProgress - zombiesAlive.Count :
-                        mRoundInfo.MaxSpawnedEnemies - zombiesAlive.Count;
+                        mRoundInfo.MaxSpawnedEnemies - zombiesAlive.Count - 1;
 
                     for (int i = 0; i <= wave; i++)
                     {
@@ -319,7 +319,7 @@ namespace ScriptBase
         {
             if (ObjectManager.SpawnedAirdrops.Count < 1) return;
 
-            for (int i = 0; i < ObjectManager.SpawnedAirdrops.Count; i++)
+            for (int i = ObjectManager.SpawnedAirdrops.Count - 1; i > -1; i--)
             {
                 bool success;
                 ObjectManager.SpawnedAirdrops[i].UpdateStatus(out success);
@@ -404,7 +404,8 @@ namespace ScriptBase
                         var spawnPedRandom = Utils.GetRandomItem(Enumerable.Range(0, 1000).ToList());
                         if (spawnPedRandom > 988)
                         {
-                            for (int i = 0; i < Utils.GetRandomItem(Enumerable.Range(1, 5)); i++)
+                            int count = Utils.GetRandomItem(Enumerable.Range(1, 5));
+                            for (int i = 0; i < count; i++)
                             {
                                 Vector3 startpos = Game.Player.Character.Position + Utils.LeftVector(Game.Player.Character.Position, Vector3.WorldUp) * Utils.GetRandomItem(Enumerable.Range(400, 500));
                                 AmbientPed newPed = new AmbientPed(VehicleHash.Police, PedHash.Cop01SMY, startpos, Game.Player.Character.Position);
@@ -553,7 +554,7 @@ namespace ScriptBase
             Function.Call(Hash.PLAY_SOUND_FRONTEND, -1, "MP_WAVE_COMPLETE", "HUD_FRONTEND_DEFAULT_SOUNDSET", 1);
 
             InitializeRound(newRound);
-            currentRound = newRound;
+            currentRound = newRound + 1;
         }
 
         public void KillAllZombies(bool killDead = false)

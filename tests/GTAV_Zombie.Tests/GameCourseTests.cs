@@ -54,7 +54,7 @@ public class GameCourseTests
         RoundInfo first = Info(0), second = Info(1);
         var player = Pos(game.Player());
         var zombies = game.InGroup("zmZombie");
-        Assert.InRange(zombies.Count, first.MaxSpawnedEnemies, first.MaxSpawnedEnemies + 1);
+        Assert.Equal(first.MaxSpawnedEnemies, zombies.Count);
         Assert.All(zombies, z => Assert.InRange(Math.Sqrt(Pos(z).Zip(player, (a, b) => (a - b) * (a - b)).Sum()), 0, 60));
         Assert.All(zombies, z => Assert.Contains($" health={200 + first.MaxEnemyStrength} ", z));
         Assert.Contains("Round ~r~1", game.Screen());
@@ -70,7 +70,7 @@ public class GameCourseTests
         Assert.Equal(new[] { "[notify] Intermission" }.Concat(countdown).Concat(new[] { "[notify] Round II" }),
             lines.Where(l => l.StartsWith("[subtitle]") || l.StartsWith("[notify]")));
         zombies = game.InGroup("zmZombie");
-        Assert.InRange(zombies.Count, second.MaxSpawnedEnemies, second.MaxSpawnedEnemies + 1);
+        Assert.Equal(second.MaxSpawnedEnemies, zombies.Count);
         Assert.All(zombies, z => Assert.Contains($" health={200 + second.MaxEnemyStrength} ", z));
         Assert.Contains("Round ~r~2", game.Screen());
         Assert.Contains("[notify] - Player -\nKills: 11\nRounds Survived: 1", game.Run("die", "tick"));
@@ -125,6 +125,9 @@ public class GameCourseTests
         var game = Started(folder);
         game.Run("key X");
         Assert.Equal(new[] { "Exit Game", "Are you sure ?", "> Yes", "No" }, game.Screen().Where(l => !l.StartsWith("Cash") && !l.StartsWith("Round")));
+        game.Run("key X");
+        Assert.DoesNotContain("Exit Game", game.Screen());
+        game.Run("key X");
         game.Run("key NumPad2", "tick", "key NumPad5", "tick");
         Assert.DoesNotContain("Exit Game", game.Screen());
 
@@ -200,18 +203,19 @@ public class GameCourseTests
             if (round >= 3) Assert.True(info.KillsToProgress > Info(round - 3).KillsToProgress, "kill target of round " + round);
         }
         Assert.Equal(10, Info(0).KillsToProgress);
+        Assert.Equal(11, Info(0).LootProbability);
         Assert.Equal(150, Info(30).KillsToProgress);
     }
 
     /// <summary>One draw of 1..1000 checked from the 5000 tier down: thresholds above 1000 or at 0 put
-    /// every draw in one tier; round I's own (0, 22, 110, loot 100) never give 5000 or loot.</summary>
+    /// every draw in one tier; round I's own (0, 22, 110, loot 11) never give 5000 or loot.</summary>
     [Theory]
     [InlineData(1001, 1001, 1001, 1001, "5000")]
     [InlineData(0, 1001, 1001, 1001, "3000")]
     [InlineData(0, 0, 1001, 1001, "2000")]
     [InlineData(0, 0, 0, 1001, "loot")]
     [InlineData(0, 0, 0, 0, "none")]
-    [InlineData(0, 22, 110, 100, "3000,2000,none")]
+    [InlineData(0, 22, 110, 11, "3000,2000,none")]
     public void CashTiersFollowTheRoundsThresholdsFromTheHighestDown(int p3, int p2, int p1, int loot, string allowed)
     {
         using var folder = new GameFolder(GameFolder.DefaultIni());

@@ -134,8 +134,9 @@ namespace GTAV_Zombie.Tests
                 game.StartGame();
                 game.Run("tick");
                 Assert.Contains("~y~Personal Best: ~w~Round 2\n~y~Best Round (Global):\n~w~Bob: Round 7", Text(game));
-                int firstRound = game.InGroup("zmZombie").Count;
-                game.Run("kill group zmZombie head", "tick 4");
+                // Round I takes one kill more than the zombies it starts with; the last comes alone.
+                int firstRound = game.InGroup("zmZombie").Count + 1;
+                game.Run("kill group zmZombie head", "tick 2", "kill group zmZombie head", "tick 4");
                 Assert.Contains("[notify] Round II", game.Output);
                 var zombie = game.InGroup("zmZombie").First();
                 game.Run("kill " + Game.Handle(zombie), "tick", "tick");
@@ -159,7 +160,7 @@ namespace GTAV_Zombie.Tests
                 Assert.Contains("> Leaderboard", game.Screen());
                 game.Run("key NumPad8", "tick", "key NumPad5", "tick", "tick 2");
                 Assert.NotEmpty(game.InGroup("zmZombie"));
-                game.Run("kill group zmZombie", "tick 3");
+                game.Run("kill group zmZombie", "tick 2", "kill group zmZombie", "tick 3");
                 Assert.Contains("[notify] Round II", game.Output);
                 Assert.DoesNotContain(game.Output, l => l.Contains("Personal Best") || l.StartsWith("[error]"));
             }

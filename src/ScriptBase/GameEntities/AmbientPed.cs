@@ -50,10 +50,11 @@ namespace ScriptBase.GameEntities
                 }
             }
             Ped = new Ped(Function.Call<int>(Hash.CREATE_PED_INSIDE_VEHICLE, _vehicle.Handle, 6, (int)hash, -1, (float)Convert.ToUInt32(InitializeScript.onlineMode), 0));
+            mdlPed.MarkAsNoLongerNeeded();
             Ped.Weapons.Give((Utils.GetRandomItem(new List<WeaponHash>() { (WeaponHash)(-1063057011), (WeaponHash)584646201, (WeaponHash)453432689})), 20, true, true);
             _taskSeqence = new TaskSequence();
             Function.Call(Hash.TASK_VEHICLE_DRIVE_TO_COORD_LONGRANGE, 0, _vehicle.Handle, _endPos.X, _endPos.Y, _endPos.Z, 20d, 786469, 10d);
-            Function.Call(Hash.SET_DRIVE_TASK_DRIVING_STYLE, 0, _vehicle.Handle, 256);
+            Function.Call(Hash.SET_DRIVE_TASK_DRIVING_STYLE, Ped.Handle, 256);
             _taskSeqence.Close();
             Ped.Task.PerformSequence(_taskSeqence);
             int _tmpTask = _taskSeqence.Handle;
@@ -63,7 +64,7 @@ namespace ScriptBase.GameEntities
         }
         public  unsafe void UpdateStatus()
         {
-            if (!_ped.IsInVehicle() && ScriptBase.CurrentGame.ZombiesAlive.Count > 0 && ((_ped.IsIdle)|(!(bool)_ped.IsInCombat)))
+            if (!_ped.IsInVehicle() && ScriptBase.CurrentGame.ZombiesAlive.Count > 0 && ((_ped.IsIdle)&&(!(bool)_ped.IsInCombat)))
             {
                 TaskSequence _mTaskSequence = new TaskSequence();
                 _mTaskSequence.AddTask.FightAgainstHatedTargets(1000f, 60000);

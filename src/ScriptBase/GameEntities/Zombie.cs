@@ -100,14 +100,14 @@ namespace ScriptBase.GameEntities
             Model model = new Model(hash);
             if (!model.IsLoaded) model.Request(1000);
 
-            Ped ped = Function.Call<Ped>(Hash.CREATE_PED, 27, model.Hash, position.X, position.Y, position.Z, 0, Convert.ToInt32(InitializeScript.onlineMode), 0);
+            Ped ped = _ped = Function.Call<Ped>(Hash.CREATE_PED, 27, model.Hash, position.X, position.Y, position.Z, 0, Convert.ToInt32(InitializeScript.onlineMode), 0);
             ped.IsVisible = false;
             SetupPed(ped);
 
             ped.Health += strength;
 
             Scripts.GetClosestVehicleNode_CheckLOS(position, ped, CurrentGame.Players);
-            ped.Position = new Vector3(ped.Position.X + Utils.GetRandomItem(Enumerable.Range(-15, 15)), ped.Position.Y + Utils.GetRandomItem(Enumerable.Range(-15, 15)), ped.Position.Z);
+            ped.Position = new Vector3(ped.Position.X + Utils.GetRandomItem(Enumerable.Range(-15, 31)), ped.Position.Y + Utils.GetRandomItem(Enumerable.Range(-15, 31)), ped.Position.Z);
             ped.IsVisible = true;
             BeginFightTask(ped, target);
 

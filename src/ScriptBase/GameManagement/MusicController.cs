@@ -44,12 +44,12 @@ namespace ScriptBase.GameManagement
         {
             if (soundIndex < _soundAssets.Count)
             {
-                // A jump stores the index without advancing it. After Step(2), a following Step()
-                // plays index 2 again.
+                // A jump plays that index and advances past it. After Step(2), a following Step()
+                // plays index 3.
                 if (soundIndex > 0)
                 {
                     TriggerMusicEvent(_soundAssets[soundIndex]);
-                    _currentIndex = soundIndex;
+                    _currentIndex = (soundIndex + 1) % _soundAssets.Count;
                 }
                 else
                 {

@@ -35,7 +35,7 @@ namespace ScriptBase.GameManagement
                         RewardProbability1 = 110,
                         RewardProbability2 = 22,
                         RewardProbability3 = 0,
-                        LootProbability = 100,
+                        LootProbability = 11,
                         SpecialRound = false
                     };
                     break;
