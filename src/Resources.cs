@@ -42,14 +42,6 @@ public class Resources {
         },
 
         new BuyableWeapon () {
-            Hash = WeaponHash.APPistol,
-                FriendlyName = "AP Pistol",
-                Cost = 20000,
-                Active = true,
-                AmmoCost = 12500
-        },
-
-        new BuyableWeapon () {
             Hash = WeaponHash.PumpShotgun,
                 FriendlyName = "Pump Shotgun",
                 Cost = 26000,

@@ -26,9 +26,9 @@ namespace ScriptBase
                 // Write the contents of our iList
                 Utils.WriteListToFile(scriptResource, configPath);
             }
-            catch
+            catch (Exception ex)
             {
-                // ignored
+                Logger.Log("Creating configuration file failed: " + ex.Message);
             }
         }
 
@@ -91,9 +91,14 @@ namespace ScriptBase
                 weapon.Hash == GTA.Native.WeaponHash.SawnOffShotgun)
                 return WeaponType.Shotgun;
 
+            if (weapon.Hash == GTA.Native.WeaponHash.MG ||
+                weapon.Hash == GTA.Native.WeaponHash.CombatMG)
+                return WeaponType.MG;
+
             if (weapon.Hash == GTA.Native.WeaponHash.SMG ||
                 weapon.Hash == GTA.Native.WeaponHash.AssaultSMG ||
-                weapon.Hash == GTA.Native.WeaponHash.MicroSMG)
+                weapon.Hash == GTA.Native.WeaponHash.MicroSMG ||
+                weapon.Hash == GTA.Native.WeaponHash.CombatPDW)
                 return WeaponType.SMG;
 
             if (weapon.Hash == GTA.Native.WeaponHash.SniperRifle ||

@@ -59,7 +59,7 @@ namespace GTAV_Zombie.Tests
                 game.StartGame();
                 var player = game.Entities().Single(l => l.EndsWith(" player"));
                 Assert.Contains(" health=100 ", player);
-                Assert.Matches(@" weapons=Grenade:\d+,Crowbar:\d+,Bat:\d+,Hatchet:\d+,Musket:\d+,Pistol:\d+ ", player);
+                Assert.Matches(@" weapons=Grenade:5,Crowbar:250,Bat:250,Hatchet:250,Musket:2,Pistol:12 ", player);
                 Assert.Contains(" proofs=fire,explosion ", player);
                 Assert.Contains("[notify] Round I", game.Output);
                 Assert.Contains("[notify] Press ~r~Z ~w~to open in- game menu.", game.Output);

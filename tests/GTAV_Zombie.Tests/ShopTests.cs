@@ -54,13 +54,19 @@ namespace GTAV_Zombie.Tests
                     "~b~Buy Airdrop - $20000", "~o~Buy Missile - $10000", "~g~Upgrade Vehicle - $22000" }, Menu(g, "Zombies"));
                 g.Run("key Z", "tick");
                 Assert.DoesNotContain("Zombies", g.Screen());
+
+                // Over a purchase prompt the key closes the prompt and opens nothing.
+                Keys(g, "Z", "NumPad2", "NumPad5");
+                Assert.Equal(new[] { "Purchase Item", "Health", "> Yes", "No" }, Menu(g, "Purchase Item"));
+                Keys(g, "Z");
+                Assert.DoesNotContain(g.Screen(), l => l == "Zombies" || l == "Purchase Item");
             }
         }
 
         [Fact]
         public void WeaponsListEachCategoryAndAPurchaseGivesTheWeaponForItsPrice()
         {
-            var categories = new[] { "Pistol,Combat Pistol,SNS Pistol,AP Pistol,AP Pistol", "Pump Shotgun,Sawed Off,Heavy Shotgun,Bullpup Shotgun",
+            var categories = new[] { "Pistol,Combat Pistol,SNS Pistol,AP Pistol", "Pump Shotgun,Sawed Off,Heavy Shotgun,Bullpup Shotgun",
                 "SMG,Combat PDW,Assault SMG", "Carbine Rifle,Special Carbine", "Assault Rifle", "MG,Combat MG", "Railgun,Minigun" };
             using (var folder = new GameFolder())
             {

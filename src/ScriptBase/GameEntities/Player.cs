@@ -162,6 +162,7 @@ namespace ScriptBase.GameEntities
         {
             _balance = 0;
             _kills = 0;
+            _headshots = 0;
             _weapons = new List<KeyValuePair<WeaponHash, int>>();
         }
 
@@ -177,11 +178,11 @@ namespace ScriptBase.GameEntities
             _weapons.Add(new KeyValuePair<WeaponHash, int>(drop.Hash, drop.Ammo));
         }
 
-        public void GiveAmmo(int percentage = 1000)
+        public void GiveAmmo(int percentage = 100)
         {
             OutputArgument arg0 = new OutputArgument();
             Function.Call((Hash)0xDC16122C7A20C933, _ped.Handle, (int)_ped.Weapons.Current.Hash, arg0);
-            int ammo = (arg0.GetResult<int>() * percentage) / 1000;
+            int ammo = (arg0.GetResult<int>() * percentage) / 100;
             int ammoInClip = Function.Call<int>((Hash)0x015A522136D7F951, _ped.Handle, (int)_ped.Weapons.Current.Hash);
             Function.Call((Hash)0x5FD1E1F011E76D7E, _ped.Handle, Function.Call<int>((Hash)0x7FEAD38B326B9F74, _ped.Handle, (int)_ped.Weapons.Current.Hash), ammoInClip + ammo);
         }

@@ -56,7 +56,7 @@ namespace ScriptBase.Menus
             SetupOnlineLeaderboard();
 
             #region Main Menu
-            _mainMenu = new UIMenu($"Zombies {Assembly.GetExecutingAssembly().GetName().Version.ToString().TrimEnd('.', '0')}", "", new System.Drawing.Point(20, 10));
+            _mainMenu = new UIMenu($"Zombies {System.Text.RegularExpressions.Regex.Replace(Assembly.GetExecutingAssembly().GetName().Version.ToString(), @"(\.0)+$", "")}", "", new System.Drawing.Point(20, 10));
 
             UIMenuItem _item = new UIMenuItem("Start Game");
             // Only Start Game acts through Activated. Leaderboard is handled by index in

@@ -184,14 +184,9 @@ namespace ScriptBase.Menus
                 // The toggle key is ignored while the exit prompt is showing.
                 if (e.KeyCode == keyConfiguration.ToggleMenu && !_exitMenu.Visible)
                 {
-                    List<UIMenu> MenuCollection = new List<UIMenu>()
-                    {
-                        _mainMenu,
-                        _weaponMenu,
-                        _weaponSubMenu
-                    };
+                    List<UIMenu> MenuCollection = _mainPool.ToList().Concat(_secondaryPool.ToList()).ToList();
 
-                    // If any of the three shop menus is visible, the key hides all of them;
+                    // If any shop menu or purchase prompt is visible, the key hides all of them;
                     // otherwise it opens the main menu.
                     if (MenuCollection.Find(item => item.Visible) != null)
                     {
@@ -229,8 +224,8 @@ namespace ScriptBase.Menus
 
                 else if (e.KeyCode == keyConfiguration.StopGame)
                 {
-                    // The exit prompt toggles only while no menu in the main pool is open.
-                    if (!_mainPool.IsAnyMenuOpen())
+                    // The exit prompt toggles only while it or no menu in the main pool is open.
+                    if (!_mainPool.IsAnyMenuOpen() || _exitMenu.Visible)
                     {
                         _exitMenu.Visible = !_exitMenu.Visible;
                     }
@@ -292,9 +287,10 @@ namespace ScriptBase.Menus
 
         public void InitializeWeaponSubMenu(WeaponType weaponType)
         {
-            // Items from the previous category are removed first, so the submenu only ever lists
-            // one category.
+            // Items and purchase menus from the previous category are removed first, so the
+            // submenu only ever lists one category.
             _weaponSubMenu.MenuItems.Clear();
+            _secondaryPool.ToList().Clear();
 
             // Each weapon's category comes from GetWeaponType on its hash, and the order of
             // Resources.BuyableWeapons sets the order of the items.
