@@ -58,28 +58,38 @@ namespace Network {
 
         public static async void UpdatePlayerKills (int uid, int value) {
             if (!Initialized) return;
-            await service.UpdatePlayerStatAsync (uid, "totalKills", value);
+            try {
+                await service.UpdatePlayerStatAsync (uid, "totalKills", value);
+            } catch { }
         }
 
         public static async void UpdatePlayerHShots (int uid, int value) {
             if (!Initialized) return;
-            await service.UpdatePlayerStatAsync (uid, "totalHeadshots", value);
+            try {
+                await service.UpdatePlayerStatAsync (uid, "totalHeadshots", value);
+            } catch { }
         }
 
         public static async void SetPlayerRounds (int uid, int value) {
             if (!Initialized) return;
-            await service.SetPlayerStatAsync (uid, "bestRound", value);
-            BestRound = value;
+            try {
+                await service.SetPlayerStatAsync (uid, "bestRound", value);
+                BestRound = value;
+            } catch { }
         }
 
         public static async void SetPlayerKills (int uid, int value) {
             if (!Initialized) return;
-            await service.SetPlayerStatAsync (uid, "bestKills", value);
+            try {
+                await service.SetPlayerStatAsync (uid, "bestKills", value);
+            } catch { }
         }
 
         public static async void SetPlayerHeadshots (int uid, int value) {
             if (!Initialized) return;
-            await service.SetPlayerStatAsync (uid, "bestHeadshots", value);
+            try {
+                await service.SetPlayerStatAsync (uid, "bestHeadshots", value);
+            } catch { }
         }
 
         public static ZMUserInfo[] GetUserStatList () {
