@@ -161,6 +161,7 @@ namespace GTAV_Zombie.Tests
                 Assert.NotNull(Entity(g, H(loot)));
                 var lines = g.Run("tick 60");
                 Assert.Null(Entity(g, H(loot)));
+                Assert.Contains("[notify] Loot Expired", lines);
                 Assert.DoesNotContain(lines, l => l.StartsWith("[notify] +"));
             }
         }
@@ -220,6 +221,15 @@ namespace GTAV_Zombie.Tests
                 Assert.Null(Entity(g, bought));
                 Assert.Null(Entity(g, ambient));
                 Assert.Equal(new[] { "[notify] Airdrop failed to reach your location\nRefunded 25000" }, lines.Where(l => l.Contains("Airdrop failed")));
+                Assert.Equal(cash + 25000, g.Cash());
+
+                // So does one whose pilot is killed far from the player.
+                bought = EarnAndBuyAirdrop(g).First();
+                cash = g.Cash();
+                string pilot = g.Entities().First(l => l.Contains(" ped ") && Game.Field(l, "vehicle") == bought.ToString());
+                lines = g.Run("kill " + H(pilot), "tick 2");
+                Assert.Null(Entity(g, bought));
+                Assert.Contains("[notify] Airdrop failed to reach your location\nRefunded 25000", lines);
                 Assert.Equal(cash + 25000, g.Cash());
             }
         }

@@ -195,6 +195,10 @@ namespace ScriptBase.GameEntities
             }
 
             if (_ped.IsDead || _tickCount > 10000) {
+                if (_ped.IsDead && _isLootCourier && _airdrop.Purchased && _airdrop.PickupObject == null) {
+                    ScriptBase.CurrentGame.MainPlayer.AddToBalance(25000);
+                    UI.Notify($"Airdrop failed to reach your location\nRefunded {25000}");
+                }
                 this.Vehicle.Delete();
                 this.Vehicle.MarkAsNoLongerNeeded();
                 this.Ped.Delete();

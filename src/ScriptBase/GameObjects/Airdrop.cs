@@ -136,11 +136,12 @@ namespace ScriptBase.GameObjects
                     // Counted as picked up, so the expired crate is dropped and never opens.
                     _pickedUp = true;
                     itemExists = false;
+                    return;
                 }
                 _aliveTime = Game.GameTime - _spawnTime;
                 itemExists = true;
             }
-            itemExists = false;
+            else itemExists = false;
         }
     }
 }

@@ -441,7 +441,7 @@ namespace ScriptBase.GameObjects
                 // Else if the pickup timeout has passed, remove pickup.
                 if (_aliveTime > PickupTimeout)
                 {
-                    if (_pickupObject.Exists() == false)
+                    if (_pickupObject.Exists())
                     {
                         UI.Notify("Loot Expired");
                         UIText.Clear();
