@@ -434,9 +434,9 @@ namespace ScriptBase
 
             if (!didRemindPlayer)
             {
-                if(NetworkStatManager.Initialized)
+                var globalBestUserInfo = NetworkStatManager.GetTopUser();
+                if(NetworkStatManager.Initialized && globalBestUserInfo != null)
                 {
-                    var globalBestUserInfo = NetworkStatManager.GetTopUser();
 
                     Function.Call(Hash._SET_NOTIFICATION_TEXT_ENTRY, "STRING");
                     

@@ -166,6 +166,22 @@ namespace GTAV_Zombie.Tests
             }
         }
 
+        [Fact]
+        public void AServerLostAfterLoadingLeavesTheLeaderboardEmptyAndAGamePlays()
+        {
+            var lost = new StatServer();
+            using (var folder = new GameFolder(lost.Ini))
+            {
+                var game = folder.Start();
+                lost.Dispose();
+                OpenLeaderboard(game);
+                game.Run("key Back", "tick", "key NumPad8", "tick", "key NumPad5", "tick", "tick 2");
+                Assert.NotEmpty(game.InGroup("zmZombie"));
+                Assert.Equal(new[] { "Cash ~g~15000", "Round ~r~1" }, game.Screen());
+                Assert.DoesNotContain(game.Output, l => l.Contains("Personal Best") || l.StartsWith("[error]"));
+            }
+        }
+
         /// <summary>Runs NetworkStatManager in an AppDomain of its own, so that it starts uninitialized.</summary>
         public sealed class Probe : MarshalByRefObject
         {

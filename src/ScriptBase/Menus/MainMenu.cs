@@ -291,7 +291,7 @@ namespace ScriptBase.Menus
 
                 ZMStatsBackend.ZMUserInfo[] users = NetworkStatManager.GetUserStatList();
 
-                for (int i = 0; i < users.Length; i++)
+                for (int i = 0; users != null && i < users.Length; i++)
                 {
                     // The first user is drawn as the local slot and every other user as an idle
                     // player; with three users, slot 0 is Local and slots 1 and 2 are Player_Idle.
