@@ -47,6 +47,7 @@ namespace GTA.Native
         GET_PLAYER_PED = 0x21,
         GET_RANDOM_FLOAT_IN_RANGE = 0x22,
         GET_RANDOM_INT_IN_RANGE = 0x23,
+        GET_SEQUENCE_PROGRESS = 0x1002,
         GET_SOUND_ID = 0x24,
         HAS_ANIM_DICT_LOADED = 0x25,
         HAS_CLIP_SET_LOADED = 0x26,

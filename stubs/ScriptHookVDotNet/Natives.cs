@@ -184,6 +184,8 @@ namespace GTA.Native
                     UI.Notify(notification.ToString());
                     notification.Clear();
                     return nextId++;
+                case Hash.GET_SEQUENCE_PROGRESS:
+                    return -1; // the world model runs no tasks, so no ped is in a sequence
                 case Hash.GET_SOUND_ID:
                     return nextId++;
                 default:

@@ -64,7 +64,7 @@ namespace ScriptBase.GameEntities
         }
         public  unsafe void UpdateStatus()
         {
-            if (!_ped.IsInVehicle() && ScriptBase.CurrentGame.ZombiesAlive.Count > 0 && ((_ped.IsIdle)&&(!(bool)_ped.IsInCombat)))
+            if (!_ped.IsInVehicle() && ScriptBase.CurrentGame.ZombiesAlive.Count > 0 && ((_ped.IsIdle)|(!(bool)_ped.IsInCombat)) && Function.Call<int>(Hash.GET_SEQUENCE_PROGRESS, _ped.Handle) == -1)
             {
                 TaskSequence _mTaskSequence = new TaskSequence();
                 _mTaskSequence.AddTask.FightAgainstHatedTargets(1000f, 60000);
