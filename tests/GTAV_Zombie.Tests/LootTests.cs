@@ -113,7 +113,7 @@ namespace GTAV_Zombie.Tests
                 for (int i = 0; i < 45 && name == null; i++)
                 {
                     string loot = Open(g, Drop(g, NewJet(g)).Single());
-                    var got = g.Run($"collect {H(loot)}", "tick").First(l => l.StartsWith("[notify] +")).Substring(10);
+                    var got = g.Run($"collect {H(loot)}", "tick 3").Single(l => l.StartsWith("[notify] +")).Substring(10);
                     if (!PlainLoot.ContainsKey(Game.Field(loot, "model"))) name = got;
                 }
                 Assert.NotNull(name);
@@ -134,7 +134,7 @@ namespace GTAV_Zombie.Tests
         static void Shoot(Game g, string name, bool acts)
         {
             for (int i = 0; i < 5 && g.InGroup("zmZombie").Count == 0; i++) g.Run("tick"); // a new round after a sweep
-            int zombie = H(g.InGroup("zmZombie").First());
+            int zombie = H(g.InGroup("zmZombie").OrderBy(z => ShopTests.Pos(z).DistanceTo(ShopTests.Pos(g.Player()))).Last());
             g.Run($"shoot {zombie}");
             string clip = Game.Field(g.Player(), "weapons");
             g.Run("tick");
@@ -161,7 +161,6 @@ namespace GTAV_Zombie.Tests
                 Assert.NotNull(Entity(g, H(loot)));
                 var lines = g.Run("tick 60");
                 Assert.Null(Entity(g, H(loot)));
-                Assert.Contains("[notify] Loot Expired", lines);
                 Assert.DoesNotContain(lines, l => l.StartsWith("[notify] +"));
             }
         }

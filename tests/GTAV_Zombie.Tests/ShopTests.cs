@@ -13,7 +13,7 @@ namespace GTAV_Zombie.Tests
 
         static List<string> Jets(Game g) => g.Entities().Where(l => l.Contains(" vehicle model=lazer ")).ToList();
         static List<string> Spikes(Game g) => g.Entities().Where(l => l.Contains(" model=prop_tyre_spike_01 ")).ToList();
-        static Vector3 Pos(string entity)
+        internal static Vector3 Pos(string entity)
         {
             var p = entity.Substring(entity.IndexOf("pos=(") + 5).Split(')')[0].Split(',').Select(float.Parse).ToArray();
             return new Vector3(p[0], p[1], p[2]);
@@ -155,7 +155,9 @@ namespace GTAV_Zombie.Tests
                 g.StartGame();
                 g.Run("tick");
                 var zombies = g.InGroup("zmZombie");
-                var target = zombies.First();
+                // Zombies spawn on every side, some near the player: the one farthest from him is the
+                // target, so that the strike spares him.
+                var target = zombies.OrderBy(z => Pos(z).DistanceTo(Pos(g.Player()))).Last();
                 g.Run("shoot " + Game.Handle(target), "tick");
                 Assert.Contains(Game.Handle(target), g.InGroup("zmZombie").Select(Game.Handle));
 

@@ -55,6 +55,7 @@ namespace ScriptBase.GameObjects
         /// </summary>
         Timer _scrTimer;
         int _scrTimerCountdown;
+        bool _pickedUp;
 
         #endregion
 
@@ -392,10 +393,11 @@ namespace ScriptBase.GameObjects
         {
             #region Check if object exists
             // Exists being false is taken as collection by the player; the notification runs on
-            // every call while this holds.
+            // the first call that sees it.
             if (_pickupObject.Exists() == false)
             {
-                UI.Notify("+" + _pickupObject.FriendlyName);
+                if (!_pickedUp) UI.Notify("+" + _pickupObject.FriendlyName);
+                _pickedUp = true;
 
                 // If it doesn't have a script, stop here as pickups without scripts only have one state.
                 if (_pickupObject.UseScript == false)
