@@ -40,7 +40,7 @@ namespace GTAV_Zombie
 
             if (devMode == true)
             {
-                players[0].Ped.IsInvincible = false;
+                players[0].Ped.IsInvincible = true;
                 players[0].AddToBalance(50000);
             }
 

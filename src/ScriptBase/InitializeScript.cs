@@ -41,7 +41,7 @@ namespace ScriptBase
             if (ScriptBase.UserConfig.Weather) SetWeather();
             if (devMode)
             {
-                players[0].Ped.IsInvincible = false;
+                players[0].Ped.IsInvincible = true;
                 // In dev mode only players[0], the local player added first, gets the extra cash,
                 // which brings that player to 65000.
                 players[0].AddToBalance(50000);
