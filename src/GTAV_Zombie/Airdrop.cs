@@ -93,12 +93,14 @@ namespace GTAV_Zombie {
                     _pickupObject.MarkAsNoLongerNeeded();
                     _pickupObject.Delete();
                     _mTimer.Enabled = false;
+                    _pickedUp = true;
                     itemExists = false;
+                    return;
                 }
                 _aliveTime = Game.GameTime - _spawnTime;
                 itemExists = true;
             }
-            itemExists = false;
+            else itemExists = false;
         }
     }
 }

@@ -115,7 +115,7 @@ namespace GTAV_Zombie
                 else
                 {
                     //Deliver Cargo
-                    if (_airdrop.Purchased)
+                    if (_airdrop.Purchased && _airdrop.PickupObject == null)
                     {
                         GTAV_Zombie.CurrentGame.MainPlayer.AddToBalance(25000);
                         UI.Notify("Airdrop failed to reach your location\nRefunded " + 25000);
@@ -159,7 +159,7 @@ namespace GTAV_Zombie
                         //Jet is Dead, Drop Prematurely
                         else if (this.Ped.IsDead)
                         {
-                            if (_airdrop.Purchased)
+                            if (_airdrop.Purchased && _airdrop.PickupObject == null)
                             {
                                 Player player = GTAV_Zombie.CurrentGame.Players.Find(item => item.Ped == Game.Player.Character);
                                 player.AddToBalance(25000);
@@ -181,6 +181,11 @@ namespace GTAV_Zombie
 
             if (this.Ped.IsDead || _tickCount > 10000)
             {
+                if (this.Ped.IsDead && _isLootCourier && _airdrop.Purchased && _airdrop.PickupObject == null)
+                {
+                    GTAV_Zombie.CurrentGame.MainPlayer.AddToBalance(25000);
+                    UI.Notify("Airdrop failed to reach your location\nRefunded " + 25000);
+                }
                 this.Vehicle.Delete();
                 this.Vehicle.MarkAsNoLongerNeeded();
                 this.Ped.Delete();

@@ -140,9 +140,10 @@ namespace GTAV_Zombie
         public unsafe void UpdateStatus()
         {
             // The | operator binds tighter than &&, so this reads: not in a vehicle, and at least
-            // one zombie alive, and either idle or not in combat; both sides of the | are always
-            // evaluated.
-            if (!_ped.IsInVehicle() && GTAV_Zombie.CurrentGame.ZombiesAlive.Count > 0 && _ped.IsIdle | ! _ped.IsInCombat )
+            // one zombie alive, and either idle or not in combat, and not already running a
+            // sequence; both sides of the | are always evaluated.
+            if (!_ped.IsInVehicle() && GTAV_Zombie.CurrentGame.ZombiesAlive.Count > 0 && _ped.IsIdle | ! _ped.IsInCombat
+                && Function.Call<int>(GTA.Native.Hash.GET_SEQUENCE_PROGRESS, _ped.Handle) == -1)
             {   
                 TaskSequence sequence = new TaskSequence();
                 // Steps run in order: fight hated targets (radius 1000, up to 60000 ms), re-enter

@@ -26,6 +26,8 @@ namespace GTAV_Zombie
 
         private int _scrTimerCountdown;
 
+        private bool _pickedUp;
+
         public LootType Type
         {
             get { return _type; }
@@ -292,7 +294,8 @@ namespace GTAV_Zombie
             if (_pickupObject.Exists() == false)
             {
                 // Activate item by walking on it.
-                UI.Notify("+" + _pickupObject.FriendlyName);
+                if (!_pickedUp) UI.Notify("+" + _pickupObject.FriendlyName);
+                _pickedUp = true;
 
                 if (_pickupObject.UseScript == false)
                 {
@@ -332,7 +335,7 @@ namespace GTAV_Zombie
                 // Item still exists but has expired, delete it.
                 if (_aliveTime > PickupTimeout)
                 {
-                    if (_pickupObject.Exists() == false)
+                    if (_pickupObject.Exists())
                     {
                         UI.Notify("Loot Expired");
                         UIText.Clear();

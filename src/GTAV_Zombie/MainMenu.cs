@@ -32,7 +32,7 @@ namespace GTAV_Zombie
             _leaderboardMenu = new NativeUI.UIMenu("Leaderboard", string.Format("Top Player: {0}", GetTopUser()));
             _leaderboardMenu.CounterEnabled = false;
 
-            _mainMenu = new NativeUI.UIMenu($"Zombies {Assembly.GetExecutingAssembly().GetName().Version.ToString().TrimEnd('.','0')}", "",new System.Drawing.Point(20, 10));
+            _mainMenu = new NativeUI.UIMenu($"Zombies {System.Text.RegularExpressions.Regex.Replace(Assembly.GetExecutingAssembly().GetName().Version.ToString(), @"(\.0)+$", "")}", "",new System.Drawing.Point(20, 10));
             var startItem = new NativeUI.UIMenuItem("Start Game");
             startItem.Activated += (x, y) => StartGame();
             var leaderboardItem = new NativeUI.UIMenuItem("Leaderboard");
@@ -111,7 +111,7 @@ namespace GTAV_Zombie
             {
                 if (e.KeyCode == configuration.ToggleMenu)
                 {
-                    var sub = new List<NativeUI.UIMenu>() { _mainMenu, _settingsMenu };
+                    var sub = new List<NativeUI.UIMenu>() { _mainMenu, _settingsMenu, _leaderboardMenu };
                     var found = sub.Find(item => item.Visible == true);
                     if (found != null)
                     {
@@ -179,7 +179,7 @@ namespace GTAV_Zombie
                 var users = NetworkStatManager.GetUserStatList();
 
                 //build the items from the retrieved data
-                for (int i = 0; i < users.Length; i++)
+                for (int i = 0; users != null && i < users.Length; i++)
                 {
                     string titleString = null;
                     var row = users[i];

@@ -45,7 +45,7 @@ namespace GTAV_Zombie {
 
             if (soundIndex > 0) {
                 TriggerMusicEvent(_soundAssets[soundIndex]);
-                _currentIndex = soundIndex;
+                _currentIndex = (soundIndex + 1) % _soundAssets.Count;
             }
             else {
                 TriggerMusicEvent(_soundAssets[_currentIndex]);

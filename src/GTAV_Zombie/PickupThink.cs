@@ -72,6 +72,7 @@ namespace GTAV_Zombie {
                 RaycastResult castResult = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + (Utils.RotationToDirection(GameplayCamera.Rotation) * 500f), IntersectOptions.Everything);
                 if (castResult.DitHitAnything) {
                     Function.Call(Hash.REQUEST_NAMED_PTFX_ASSET, "scr_rcbarry2");
+                    while (!Function.Call<bool>(Hash.HAS_NAMED_PTFX_ASSET_LOADED, "scr_rcbarry2")) Script.Wait(0);
                     Function.Call(Hash.USE_PARTICLE_FX_ASSET, "scr_rcbarry2");
                     Function.Call(Hash.START_PARTICLE_FX_NON_LOOPED_AT_COORD, "scr_clown_death", castResult.HitCoords.X, castResult.HitCoords.Y, castResult.HitCoords.Z, 0f, 0f, 0f, 1f, 0, 0, 0);
                     Zombie z = CurrentGame.ZombiesAlive.FirstOrDefault((Zombie item) => item.Ped.Position.DistanceTo(castResult.HitCoords) < 4f);

@@ -192,15 +192,15 @@ namespace GTAV_Zombie
         }
 
         /// <summary>
-        /// The percentage is in thousandths of the current weapon's max ammo, and integer division
-        /// truncates it. For example, a max of 250 with percentage 5 gives 250 * 5 / 1000 = 1
-        /// round, and the default 1000 adds a full max.
+        /// The percentage is of the current weapon's max ammo, and integer division truncates it.
+        /// For example, a max of 250 with percentage 5 gives 250 * 5 / 100 = 12 rounds, and the
+        /// default 100 adds a full max.
         /// </summary>
-        public void GiveAmmo (int percentage = 1000)
+        public void GiveAmmo (int percentage = 100)
         {
             var maxAmmo = new OutputArgument();
             Function.Call(Hash.GET_MAX_AMMO, Ped.Handle, (int) Ped.Weapons.Current.Hash, maxAmmo);
-            var newMaxAmmmo = maxAmmo.GetResult<int>() * percentage / 1000;
+            var newMaxAmmmo = maxAmmo.GetResult<int>() * percentage / 100;
             var currentAmmo = Function.Call<int>(Hash.GET_AMMO_IN_PED_WEAPON, Ped.Handle, (int) Ped.Weapons.Current.Hash);
             // Ammo is set by ammo type, so every weapon that shares the type sees the new count,
             // which is the old count plus the computed extra.
@@ -235,7 +235,7 @@ namespace GTAV_Zombie
         /// pair at one spot with the second turned 180 degrees on Y, in rows along two sides and
         /// across one end of the vehicle's model box.
         /// </summary>
-        public void GiveVehicleArmour()
+        public bool GiveVehicleArmour()
         {
             var inVehicle = _ped.IsInVehicle();
             if (inVehicle)
@@ -250,7 +250,7 @@ namespace GTAV_Zombie
                 if (spikeIDs.Contains(spikeCheck.Hash))
                 {
                     UI.Notify("Upgrade already added.");
-                    return; 
+                    return false;
                 }
 
                 var vehicle = Game.Player.Character.CurrentVehicle;
@@ -335,7 +335,9 @@ namespace GTAV_Zombie
                     spikedummy1.AttachTo(vehicle, -1, testrot1, new GTA.Math.Vector3(0f, 180f, 0f));
  
                 }
+                return true;
             }
+            return false;
         }
 
         /// <summary>
@@ -476,8 +478,8 @@ namespace GTAV_Zombie
         }
         /// <summary>
         /// Starts from an empty inventory. The musket and then the pistol are given last with equip
-        /// set, so the pistol ends up held. Each amount is in thousandths of max ammo and applies
-        /// to whichever weapon is current at that moment.
+        /// set, so the pistol ends up held. Each amount is a percentage of max ammo and applies to
+        /// whichever weapon is current at that moment.
         /// </summary>
         public void InitializeWeaponLoadout ()
         {

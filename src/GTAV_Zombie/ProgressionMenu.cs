@@ -133,7 +133,7 @@ namespace GTAV_Zombie
             {
                 if (e.KeyCode == keyConfiguration.ToggleMenu && !_exitMenu.Visible)
                 {
-                    var sub = new List<NativeUI.UIMenu>() { _mainMenu, _weaponMenu, _weaponSubMenu };
+                    var sub = _mainPool.ToList().Concat(_secondaryPool.ToList()).ToList();
                     var found = sub.Find(item => item.Visible == true);
                     if (found != null)
                     {
@@ -150,7 +150,7 @@ namespace GTAV_Zombie
                         _mainMenu.Visible = !_mainMenu.Visible;
                     }
                 }
-                else if (e.KeyCode == keyConfiguration.StopGame && !_mainPool.IsAnyMenuOpen())
+                else if (e.KeyCode == keyConfiguration.StopGame && (!_mainPool.IsAnyMenuOpen() || _exitMenu.Visible))
                 {
                     _exitMenu.Visible = !_exitMenu.Visible;
                 }
@@ -204,6 +204,7 @@ namespace GTAV_Zombie
         public void InitializeWeaponSubMenu(Enums.WeaponType weaponType)
         {
             _weaponSubMenu.MenuItems.Clear();
+            _secondaryPool.ToList().Clear();
 
             var weapons = Resources.BuyableWeapons.Where(item => Helpers.GetWeaponType(item.Hash) == weaponType);
             foreach (var weapon in weapons)

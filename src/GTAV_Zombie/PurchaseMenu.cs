@@ -120,9 +120,10 @@ namespace GTAV_Zombie {
         private void PurchaseVehicleArmour(int cost) {
             if (CurrentGame.MainPlayer.Balance >= cost) {
                 if (CurrentGame.MainPlayer.Ped.IsInVehicle()) {
-                    CurrentGame.MainPlayer.GiveVehicleArmour();
-                    CurrentGame.MainPlayer.RemoveFromBalance(cost);
-                    UI.ShowSubtitle($"~r~-{cost}");
+                    if (CurrentGame.MainPlayer.GiveVehicleArmour()) {
+                        CurrentGame.MainPlayer.RemoveFromBalance(cost);
+                        UI.ShowSubtitle($"~r~-{cost}");
+                    }
                 } else {
                     UI.ShowSubtitle("~r~No Vehicle!");
                 }

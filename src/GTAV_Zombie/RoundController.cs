@@ -13,7 +13,7 @@ namespace GTAV_Zombie {
         /// <param name="roundInfo"></param>
         public static void GetRoundInfo(int round, out RoundInfo roundInfo) {
             switch (round) {
-                case 0:     roundInfo = new RoundInfo { KillsToProgress = 10,  MaxEnemyStrength = 4,  MaxSpawnedEnemies = 10, RewardProbability1 = 110, RewardProbability2 = 22,  RewardProbability3 = 0,   LootProbability = 100, SpecialRound = false }; break;
+                case 0:     roundInfo = new RoundInfo { KillsToProgress = 10,  MaxEnemyStrength = 4,  MaxSpawnedEnemies = 10, RewardProbability1 = 110, RewardProbability2 = 22,  RewardProbability3 = 0,   LootProbability = 11,  SpecialRound = false }; break;
                 case 1:     roundInfo = new RoundInfo { KillsToProgress = 14,  MaxEnemyStrength = 6,  MaxSpawnedEnemies = 12, RewardProbability1 = 120, RewardProbability2 = 22,  RewardProbability3 = 0,   LootProbability = 11,  SpecialRound = false }; break;
                 case 2:     roundInfo = new RoundInfo { KillsToProgress = 16,  MaxEnemyStrength = 6,  MaxSpawnedEnemies = 10, RewardProbability1 = 194, RewardProbability2 = 22,  RewardProbability3 = 22,  LootProbability = 11,  SpecialRound = false }; break;
                 case 3:     roundInfo = new RoundInfo { KillsToProgress = 17,  MaxEnemyStrength = 7,  MaxSpawnedEnemies = 14, RewardProbability1 = 200, RewardProbability2 = 100, RewardProbability3 = 70,  LootProbability = 11,  SpecialRound = false }; break;

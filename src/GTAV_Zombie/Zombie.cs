@@ -99,14 +99,14 @@ namespace GTAV_Zombie
             if (!model.IsLoaded)
                 model.Request(1000);
 
-            var ped = Function.Call<Ped>(Hash.CREATE_PED, 27, model.Hash, position.X, position.Y, position.Z, 0,
-                                         Convert.ToInt32(InitializeScript.onlineMode), 0);
+            var ped = _ped = Function.Call<Ped>(Hash.CREATE_PED, 27, model.Hash, position.X, position.Y, position.Z, 0,
+                                                Convert.ToInt32(InitializeScript.onlineMode), 0);
             ped.IsVisible = false;
             SetupPed(ped);
             ped.Health += strength;
             Scripts.GetClosestVehicleNode_CheckLOS(position, ped, GTAV_Zombie.CurrentGame.Players);
-            ped.Position = ped.Position + new Vector3(Utils.GetRandomItem(Enumerable.Range(-15, 15)),
-                                                      Utils.GetRandomItem(Enumerable.Range(-15, 15)), 0f);
+            ped.Position = ped.Position + new Vector3(Utils.GetRandomItem(Enumerable.Range(-15, 31)),
+                                                      Utils.GetRandomItem(Enumerable.Range(-15, 31)), 0f);
             ped.IsVisible = true;
             BeginFightTask(ped, target);
 

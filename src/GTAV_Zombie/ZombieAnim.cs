@@ -31,6 +31,7 @@ namespace GTAV_Zombie {
                 if (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, args.animDict)) {
                     Function.Call(Hash.REQUEST_ANIM_DICT, args.animDict);
                 }
+                while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, args.animDict)) GTA.Script.Wait(0);
 
                 Function.Call(Hash.TASK_PLAY_ANIM, 0, args.animDict, args.animName, 8f, 0, -1, 48, 0f, 0, 0, 0);
             }

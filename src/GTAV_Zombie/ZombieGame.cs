@@ -283,7 +283,7 @@ namespace GTAV_Zombie
             }
             else
             {
-                var max = mRoundInfo.KillsToProgress < mRoundInfo.MaxSpawnedEnemies ? mRoundInfo.KillsToProgress - zombiesAlive.Count : mRoundInfo.MaxSpawnedEnemies - zombiesAlive.Count;
+                var max = mRoundInfo.KillsToProgress < mRoundInfo.MaxSpawnedEnemies ? mRoundInfo.KillsToProgress - zombiesAlive.Count : mRoundInfo.MaxSpawnedEnemies - zombiesAlive.Count - 1;
                 for (int i = 0; i <= max; i++)
                 {
                     DateTime now = DateTime.Now + new TimeSpan(0, 0, 0, 0, 200);
@@ -338,7 +338,7 @@ namespace GTAV_Zombie
             if (GameObjects.SpawnedAirdrops.Count < 1)
                 return;
 
-            for (int counter = 0; counter < GameObjects.SpawnedAirdrops.Count; counter++)
+            for (int counter = GameObjects.SpawnedAirdrops.Count - 1; counter > -1; counter--)
             {
                 bool b;
                 GameObjects.SpawnedAirdrops[counter].UpdateStatus(out b);
@@ -368,9 +368,6 @@ namespace GTAV_Zombie
 
         public void UpdateAmbientJets()
         {
-            if (!GTAV_Zombie.UserConfig.WorldPedsFight)
-                return;
-
             for (int counter = ambientJets.Count - 1; counter > -1; counter--)
             {
                 if (!ambientJets[counter].Exists)
@@ -378,6 +375,10 @@ namespace GTAV_Zombie
                 else
                     ambientJets[counter].UpdateStatus();
             }
+
+            if (!GTAV_Zombie.UserConfig.WorldPedsFight)
+                return;
+
             if (ambientJetTimer.Enabled && Game.GameTime > ambientJetTimer.Waiter)
             {
                 if (ambientJets.Count < 5)
@@ -418,7 +419,8 @@ namespace GTAV_Zombie
                     int randomness = Utils.GetRandomItem(Enumerable.Range(0, 1000).ToList());
                     if (randomness > 988)
                     {
-                        for (int i = 0; i < Utils.GetRandomItem(Enumerable.Range(1, 5)); i++)
+                        int count = Utils.GetRandomItem(Enumerable.Range(1, 5));
+                        for (int i = 0; i < count; i++)
                         {
                             Vector3 veh = Game.Player.Character.Position + Utils.LeftVector(Game.Player.Character.Position, Vector3.WorldUp) * Utils.GetRandomItem(Enumerable.Range(400, 500));
                             Vector3 dest = Game.Player.Character.Position;
@@ -550,7 +552,7 @@ namespace GTAV_Zombie
             Function.Call(Hash.PLAY_SOUND_FRONTEND, -1, "MP_WAVE_COMPLETE", "HUD_FRONTEND_DEFAULT_SOUNDSET", 1);
 
             InitializeRound(newRound);
-            currentRound = newRound;
+            currentRound = newRound + 1;
         }
 
         public void KillAllZombies(bool killDead = false)

@@ -31,32 +31,52 @@ namespace GTAV_Zombie.Network
         public static async void UpdatePlayerKills(int uid, int value)
         {
             if (!StatServiceInitialized) return;
-            var taskId = await service.UpdatePlayerStatAsync(uid, "totalKills", value);
+            try
+            {
+                var taskId = await service.UpdatePlayerStatAsync(uid, "totalKills", value);
+            }
+            catch { }
         }
 
         public static async void UpdatePlayerHShots(int uid, int value)
         {
             if (!StatServiceInitialized) return;
-            var taskId = await service.UpdatePlayerStatAsync(uid, "totalHeadshots", value);
+            try
+            {
+                var taskId = await service.UpdatePlayerStatAsync(uid, "totalHeadshots", value);
+            }
+            catch { }
         }
 
         public static async void SetPlayerRounds(int uid, int value)
         {
             if (!StatServiceInitialized) return;
-            var taskId = await service.SetPlayerStatAsync(uid, "bestRound", value);
-            BestRound = value;
+            try
+            {
+                var taskId = await service.SetPlayerStatAsync(uid, "bestRound", value);
+                BestRound = value;
+            }
+            catch { }
         }
 
         public static async void SetPlayerKills(int uid, int value)
         {
             if (!StatServiceInitialized) return;
-            var taskId = await service.SetPlayerStatAsync(uid, "bestKills", value);
+            try
+            {
+                var taskId = await service.SetPlayerStatAsync(uid, "bestKills", value);
+            }
+            catch { }
         }
 
         public static async void SetPlayerHeadshots(int uid, int value)
         {
             if (!StatServiceInitialized) return;
-            var taskId = await service.SetPlayerStatAsync(uid, "bestHeadshots", value);
+            try
+            {
+                var taskId = await service.SetPlayerStatAsync(uid, "bestHeadshots", value);
+            }
+            catch { }
         }
 
         public static ZMUserInfo[] GetUserStatList()
