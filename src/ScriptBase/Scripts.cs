@@ -158,7 +158,6 @@ namespace ScriptBase
                     spawnEntity.Position = vehPos;
                     if (!entitiesInSight.Any(item => Function.Call<bool>(Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT, item.Ped.Handle, spawnEntity.Handle)))
                     {
-                        spawnEntity.Position = vehPos;
                         return vehPos;
                     }                   
                 }
