@@ -134,11 +134,15 @@ namespace GTAV_Zombie.Tests
         static void Shoot(Game g, string name, bool acts)
         {
             for (int i = 0; i < 5 && g.InGroup("zmZombie").Count == 0; i++) g.Run("tick"); // a new round after a sweep
-            int zombie = H(g.InGroup("zmZombie").OrderBy(z => ShopTests.Pos(z).DistanceTo(ShopTests.Pos(g.Player()))).Last());
+            var alive = g.InGroup("zmZombie");
+            string target = alive.OrderBy(z => ShopTests.Pos(z).DistanceTo(ShopTests.Pos(g.Player()))).Last();
+            int zombie = H(target);
             g.Run($"shoot {zombie}");
             string clip = Game.Field(g.Player(), "weapons");
             g.Run("tick");
             string hit = Entity(g, zombie), player = g.Player();
+            if (name == "Vanishing Ammo") // it takes the first zombie within 4 m of the hit, which may stand beside the one shot
+                hit = alive.Where(z => ShopTests.Pos(z).DistanceTo(ShopTests.Pos(target)) < 4f).Select(z => Entity(g, H(z))).FirstOrDefault(e => e?.Contains(" dead ") == true) ?? hit;
             if (name == "Infinite Ammo")
                 Assert.Equal(acts, Game.Field(player, "weapons").Contains("/clip12") && clip.Contains("/clip11"));
             else
