@@ -135,7 +135,8 @@ namespace GTAV_Zombie.Tests
         {
             for (int i = 0; i < 5 && g.InGroup("zmZombie").Count == 0; i++) g.Run("tick"); // a new round after a sweep
             var alive = g.InGroup("zmZombie");
-            string target = alive.OrderBy(z => ShopTests.Pos(z).DistanceTo(ShopTests.Pos(g.Player()))).Last();
+            var me = ShopTests.Pos(g.Player());
+            string target = alive.OrderBy(z => ShopTests.Pos(z).DistanceTo(me)).Last();
             int zombie = H(target);
             g.Run($"shoot {zombie}");
             string clip = Game.Field(g.Player(), "weapons");

@@ -157,7 +157,8 @@ namespace GTAV_Zombie.Tests
                 var zombies = g.InGroup("zmZombie");
                 // Zombies spawn on every side, some near the player: the one farthest from him is the
                 // target, so that the strike spares him.
-                var target = zombies.OrderBy(z => Pos(z).DistanceTo(Pos(g.Player()))).Last();
+                var me = Pos(g.Player());
+                var target = zombies.OrderBy(z => Pos(z).DistanceTo(me)).Last();
                 g.Run("shoot " + Game.Handle(target), "tick");
                 Assert.Contains(Game.Handle(target), g.InGroup("zmZombie").Select(Game.Handle));
 
