@@ -62,43 +62,37 @@ namespace ScriptBase
             // This Enum.TryParse overload matches key names such as Z or NumPad5 case-sensitively
             // and also accepts numeric strings. On failure it resets the out field, so the default
             // below must be assigned.
-            bool flag = !Enum.TryParse<Keys>(text, out data.ToggleMenu);
-            if (flag)
+            if (!Enum.TryParse<Keys>(text, out data.ToggleMenu))
             {
                 data.ToggleMenu = Keys.Z;
                 Logger.Log("Failed to parse \"OpenMenu\" key from config.");
             }
             text = Configuration.ReadValue_Safe("KeyBinds", "StopGame");
-            bool flag2 = !Enum.TryParse<Keys>(text, out data.StopGame);
-            if (flag2)
+            if (!Enum.TryParse<Keys>(text, out data.StopGame))
             {
                 data.StopGame = Keys.X;
                 Logger.Log("Failed to parse \"StopGame\" key from config.");
             }
             text = Configuration.ReadValue_Safe("KeyBinds", "ActivateItem");
-            bool flag3 = !Enum.TryParse<Keys>(text, out data.ActivateItem);
-            if (flag3)
+            if (!Enum.TryParse<Keys>(text, out data.ActivateItem))
             {
                 data.ActivateItem = Keys.NumPad5;
                 Logger.Log("Failed to parse \"ActivateItem\" key from config.");
             }
             text = Configuration.ReadValue_Safe("KeyBinds", "ScrollDown");
-            bool flag4 = !Enum.TryParse<Keys>(text, out data.ScrollDown);
-            if (flag4)
+            if (!Enum.TryParse<Keys>(text, out data.ScrollDown))
             {
                 data.ScrollDown = Keys.NumPad2;
                 Logger.Log("Failed to parse \"ScrollDown\" key from config.");
             }
             text = Configuration.ReadValue_Safe("KeyBinds", "ScrollUp");
-            bool flag5 = !Enum.TryParse<Keys>(text, out data.ScrollUp);
-            if (flag5)
+            if (!Enum.TryParse<Keys>(text, out data.ScrollUp))
             {
                 data.ScrollUp = Keys.NumPad8;
                 Logger.Log("Failed to parse \"ScrollUp\" key from config.");
             }
             text = Configuration.ReadValue_Safe("KeyBinds", "Back");
-            bool flag6 = !Enum.TryParse<Keys>(text, out data.GoBack);
-            if (flag6)
+            if (!Enum.TryParse<Keys>(text, out data.GoBack))
             {
                 data.GoBack = Keys.Back;
                 Logger.Log("Failed to parse \"Back\" key from config.");
@@ -106,22 +100,19 @@ namespace ScriptBase
             text = Configuration.ReadValue_Safe("General", "EnableMusic");
             // bool.TryParse accepts only true or false, in any case and with surrounding
             // whitespace. Values such as 1 or yes fall back to the default.
-            bool flag7 = !bool.TryParse(text, out data.Music);
-            if (flag7)
+            if (!bool.TryParse(text, out data.Music))
             {
                 data.Music = true;
                 Logger.Log("Failed to parse \"EnableMusic\" from config.");
             }
             text = Configuration.ReadValue_Safe("General", "EnableRagdoll");
-            bool flag8 = !bool.TryParse(text, out data.Ragdoll);
-            if (flag8)
+            if (!bool.TryParse(text, out data.Ragdoll))
             {
                 data.Ragdoll = true;
                 Logger.Log("Failed to parse \"EnableRagdoll\" from config.");
             }
             text = Configuration.ReadValue_Safe("General", "UseGamepad");
-            bool flag9 = !bool.TryParse(text, out data.Gamepad);
-            if (flag9)
+            if (!bool.TryParse(text, out data.Gamepad))
             {
                 // UseGamepad is the one flag that defaults to off; every other boolean falls back
                 // to true.
@@ -129,43 +120,37 @@ namespace ScriptBase
                 Logger.Log("Failed to parse \"UseGamepad\" from config.");
             }
             text = Configuration.ReadValue_Safe("HUD", "CombatHUD");
-            bool flag10 = !bool.TryParse(text, out data.CombatHUD);
-            if (flag10)
+            if (!bool.TryParse(text, out data.CombatHUD))
             {
                 data.CombatHUD = true;
                 Logger.Log("Failed to parse \"CombatHUD\" from config.");
             }
             text = Configuration.ReadValue_Safe("HUD", "RoundCounter");
-            bool flag11 = !bool.TryParse(text, out data.RoundCounter);
-            if (flag11)
+            if (!bool.TryParse(text, out data.RoundCounter))
             {
                 data.RoundCounter = true;
                 Logger.Log("Failed to parse \"RoundCounter\" from config.");
             }
             text = Configuration.ReadValue_Safe("HUD", "CashHUD");
-            bool flag12 = !bool.TryParse(text, out data.CashHUD);
-            if (flag12)
+            if (!bool.TryParse(text, out data.CashHUD))
             {
                 data.CashHUD = true;
                 Logger.Log("Failed to parse \"CashHUD\" from config.");
             }
             text = Configuration.ReadValue_Safe("General", "Weather");
-            bool flag13 = !bool.TryParse(text, out data.Weather);
-            if (flag13)
+            if (!bool.TryParse(text, out data.Weather))
             {
                 data.Weather = true;
                 Logger.Log("Failed to parse \"Weather\" from config.");
             }
             text = Configuration.ReadValue_Safe("General", "WorldPedsFight");
-            bool flag14 = !bool.TryParse(text, out data.WorldPedsFight);
-            if (flag14)
+            if (!bool.TryParse(text, out data.WorldPedsFight))
             {
                 data.WorldPedsFight = true;
                 Logger.Log("Failed to parse \"WorldPedsFight\" from config.");
             }
             text = Configuration.ReadValue_Safe("General", "WeaponProgression");
-            bool flag15 = !bool.TryParse(text, out data.WeaponProgression);
-            if (flag15)
+            if (!bool.TryParse(text, out data.WeaponProgression))
             {
                 data.WeaponProgression = true;
                 Logger.Log("Failed to parse \"WeaponProgression\" from config.");
@@ -177,7 +162,7 @@ namespace ScriptBase
         /// The game is killed only when CurrentGame exists and reports its own GameActive. The
         /// three groups are removed in every case before the base Script dispose runs.
         /// </summary>
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
             if (CurrentGame != null && CurrentGame.GameActive)
             {
@@ -186,7 +171,7 @@ namespace ScriptBase
             World.RemoveRelationshipGroup(PlayerRelationshipGroup);
             World.RemoveRelationshipGroup(ZombieRelationshipGroup);
             World.RemoveRelationshipGroup(AmbientRelationshipGroup);
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
     }
 }
