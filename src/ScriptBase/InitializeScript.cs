@@ -46,7 +46,7 @@ namespace ScriptBase
                 // which brings that player to 65000.
                 players[0].AddToBalance(50000);
             }
-            Function.Call((Hash)0x2206BF9A37B7F724, "FocusOut", 0, true);
+            Function.Call(Hash._START_SCREEN_EFFECT, "FocusOut", 0, true);
             Function.Call((Hash)0x19E00D7322C6F85B, true);
             Scripts.FadeInScreen(200, 2000);
             // This is set last, so the tick handlers in ScriptBase and HelperScript, which check

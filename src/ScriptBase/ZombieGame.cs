@@ -197,7 +197,7 @@ namespace ScriptBase
                     for (int i = 0; i < 32; i++)
                     {
                         Ped p = Function.Call<Ped>(Hash.GET_PLAYER_PED, i);
-                        if (Function.Call<bool>((Hash)8230805619690780346UL, p.Handle)) 
+                        if (Function.Call<bool>(Hash.DOES_ENTITY_EXIST, p.Handle)) 
                         {
                             Player foundPlayer = players.Find(item => item.Ped.Handle == p.Handle);
                             if(foundPlayer != null)
@@ -445,7 +445,7 @@ namespace ScriptBase
                                                                                     globalBestUserInfo.Username,
                                                                                     globalBestUserInfo.BestRound));
                     
-                    msgHandle = Function.Call<int>((Hash)2075484565200204495UL, "CHAR_FILMNOIR", "CHAR_FILMNOIR", false, 4, "Score to beat", "");
+                    msgHandle = Function.Call<int>(Hash._SET_NOTIFICATION_MESSAGE, "CHAR_FILMNOIR", "CHAR_FILMNOIR", false, 4, "Score to beat", "");
                     Function.Call(Hash._DRAW_NOTIFICATION, false, true);
                     msgTimer.Start();
                 }

@@ -1,6 +1,6 @@
 /*
- * Stand-in for the script host's API: the native function names the program calls. Members that the
- * program also reaches through a cast number take the game's own hash; the others are distinct numbers.
+ * Stand-in for the script host's API: the native function names the program calls. Members whose game
+ * hash a job needs take the game's own hash; the others are distinct numbers.
  */
 namespace GTA.Native
 {

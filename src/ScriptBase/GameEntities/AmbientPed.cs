@@ -51,7 +51,7 @@ namespace ScriptBase.GameEntities
             }
             Ped = new Ped(Function.Call<int>(Hash.CREATE_PED_INSIDE_VEHICLE, _vehicle.Handle, 6, (int)hash, -1, (float)Convert.ToUInt32(InitializeScript.onlineMode), 0));
             mdlPed.MarkAsNoLongerNeeded();
-            Ped.Weapons.Give((Utils.GetRandomItem(new List<WeaponHash>() { (WeaponHash)(-1063057011), (WeaponHash)584646201, (WeaponHash)453432689})), 20, true, true);
+            Ped.Weapons.Give((Utils.GetRandomItem(new List<WeaponHash>() { WeaponHash.SpecialCarbine, WeaponHash.APPistol, WeaponHash.Pistol})), 20, true, true);
             _taskSeqence = new TaskSequence();
             Function.Call(Hash.TASK_VEHICLE_DRIVE_TO_COORD_LONGRANGE, 0, _vehicle.Handle, _endPos.X, _endPos.Y, _endPos.Z, 20d, 786469, 10d);
             Function.Call(Hash.SET_DRIVE_TASK_DRIVING_STYLE, Ped.Handle, 256);

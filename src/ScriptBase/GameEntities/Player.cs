@@ -181,10 +181,10 @@ namespace ScriptBase.GameEntities
         public void GiveAmmo(int percentage = 100)
         {
             OutputArgument arg0 = new OutputArgument();
-            Function.Call((Hash)0xDC16122C7A20C933, _ped.Handle, (int)_ped.Weapons.Current.Hash, arg0);
+            Function.Call(Hash.GET_MAX_AMMO, _ped.Handle, (int)_ped.Weapons.Current.Hash, arg0);
             int ammo = (arg0.GetResult<int>() * percentage) / 100;
-            int ammoInClip = Function.Call<int>((Hash)0x015A522136D7F951, _ped.Handle, (int)_ped.Weapons.Current.Hash);
-            Function.Call((Hash)0x5FD1E1F011E76D7E, _ped.Handle, Function.Call<int>((Hash)0x7FEAD38B326B9F74, _ped.Handle, (int)_ped.Weapons.Current.Hash), ammoInClip + ammo);
+            int ammoInClip = Function.Call<int>(Hash.GET_AMMO_IN_PED_WEAPON, _ped.Handle, (int)_ped.Weapons.Current.Hash);
+            Function.Call(Hash.SET_PED_AMMO_BY_TYPE, _ped.Handle, Function.Call<int>(Hash.GET_PED_AMMO_TYPE_FROM_WEAPON, _ped.Handle, (int)_ped.Weapons.Current.Hash), ammoInClip + ammo);
         }
 
         public void GiveAirdrop()
@@ -225,7 +225,7 @@ namespace ScriptBase.GameEntities
                 OutputArgument minDim = new OutputArgument();
                 OutputArgument maxDim = new OutputArgument();
 
-                Function.Call((Hash)0x03E8D3D5F549087A, vehicle.Model.Hash, minDim, maxDim);
+                Function.Call(Hash.GET_MODEL_DIMENSIONS, vehicle.Model.Hash, minDim, maxDim);
 
                 Vector3 modelMaxDim = maxDim.GetResult<Vector3>();
                 Vector3 modelMinDim = minDim.GetResult<Vector3>();
@@ -237,7 +237,7 @@ namespace ScriptBase.GameEntities
                 {
                     //Right
                     Vector3 workOutPos = vehicle.GetOffsetInWorldCoords(new Vector3(modelMinDim.X + 1.95f + offset, spikeHeight, modelMinDim.Z + 0.6f));
-                    Vector3 workOutRot = Function.Call<Vector3>((Hash)0x2274BC1C4885E333, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
+                    Vector3 workOutRot = Function.Call<Vector3>(Hash.GET_OFFSET_FROM_ENTITY_GIVEN_WORLD_COORDS, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
                     Prop tire = World.CreateProp(spikeTire, workOutPos, false, false);
                     tire.AttachTo(vehicle, -1, workOutRot, Vector3.Zero);
 
@@ -247,7 +247,7 @@ namespace ScriptBase.GameEntities
 
                     //////LEFT
                     workOutPos = vehicle.GetOffsetInWorldCoords(new Vector3(modelMaxDim.X - 1.95f + offset, spikeHeight, modelMinDim.Z + 0.6f));
-                    workOutRot = Function.Call<Vector3>((Hash)0x2274BC1C4885E333, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
+                    workOutRot = Function.Call<Vector3>(Hash.GET_OFFSET_FROM_ENTITY_GIVEN_WORLD_COORDS, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
                     tire = World.CreateProp(spikeTire, workOutPos, false, false);
                     tire.AttachTo(vehicle, -1, workOutRot, Vector3.Zero);
 
@@ -274,7 +274,7 @@ namespace ScriptBase.GameEntities
                 {
                     //Top
                     Vector3 workOutPos = vehicle.GetOffsetInWorldCoords(new Vector3(spikeDepth, modelMinDim.Y + 5f + offset, modelMinDim.Z + 0.65f));
-                    Vector3 workOutRot = Function.Call<Vector3>((Hash)0x2274BC1C4885E333, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
+                    Vector3 workOutRot = Function.Call<Vector3>(Hash.GET_OFFSET_FROM_ENTITY_GIVEN_WORLD_COORDS, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
                     Prop tire = World.CreateProp(spikeTire, workOutPos, false, false);
                     tire.AttachTo(vehicle, -1, workOutRot, Vector3.Zero);
 
@@ -284,7 +284,7 @@ namespace ScriptBase.GameEntities
 
                     ///Mid
                     workOutPos = vehicle.GetOffsetInWorldCoords(new Vector3(spikeDepth, modelMinDim.Y + 5.1f + offset, modelMinDim.Z + 0.45f));
-                    workOutRot = Function.Call<Vector3>((Hash)0x2274BC1C4885E333, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
+                    workOutRot = Function.Call<Vector3>(Hash.GET_OFFSET_FROM_ENTITY_GIVEN_WORLD_COORDS, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
                     tire = World.CreateProp(spikeTire, workOutPos, false, false);
                     tire.AttachTo(vehicle, -1, workOutRot, Vector3.Zero);
 
@@ -295,7 +295,7 @@ namespace ScriptBase.GameEntities
 
                     /// Bottom
                     workOutPos = vehicle.GetOffsetInWorldCoords(new Vector3(spikeDepth, modelMinDim.Y + 5f + offset, modelMinDim.Z + 0.25f));
-                    workOutRot = Function.Call<Vector3>((Hash)0x2274BC1C4885E333, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
+                    workOutRot = Function.Call<Vector3>(Hash.GET_OFFSET_FROM_ENTITY_GIVEN_WORLD_COORDS, vehicle.Handle, workOutPos.X, workOutPos.Y, workOutPos.Z);
                     tire = World.CreateProp(spikeTire, workOutPos, false, false);
                     tire.AttachTo(vehicle, -1, workOutRot, Vector3.Zero);
 
@@ -333,11 +333,11 @@ namespace ScriptBase.GameEntities
                 {
                     if (component == WeaponComponent.ExtendedClip)
                     {
-                        if ((int)weapon.Hash == -1076751822)
+                        if (weapon.Hash == WeaponHash.SNSPistol)
                         {
                             hash = WeaponComponentHash.SNSPistolClip1;
                         }
-                        else if ((int)weapon.Hash == -771403250)
+                        else if (weapon.Hash == WeaponHash.HeavyPistol)
                         {
                             hash = WeaponComponentHash.HeavyPistolClip1;
                         }
@@ -388,7 +388,7 @@ namespace ScriptBase.GameEntities
                     }
                     else if (component == WeaponComponent.Supressor)
                     {
-                        if ((int)weapon.Hash == 487013001)
+                        if (weapon.Hash == WeaponHash.PumpShotgun)
                             hash = WeaponComponentHash.UnknownSupressor;
                         else
                             hash = WeaponComponentHash.AssaultRifleSupressor;
@@ -399,13 +399,13 @@ namespace ScriptBase.GameEntities
                     }
                     else if (component == WeaponComponent.Scope)
                     {
-                        if ((int)weapon.Hash == -1357824103)
+                        if (weapon.Hash == WeaponHash.AdvancedRifle)
                             hash = WeaponComponentHash.SmallScope;
-                        else if ((int)weapon.Hash == -1660422300 || (int)weapon.Hash == 2144741730)
+                        else if (weapon.Hash == WeaponHash.MG || weapon.Hash == WeaponHash.CombatMG)
                             hash = WeaponComponentHash.MediumScope;
-                        else if ((int)weapon.Hash == -952879014)
+                        else if (weapon.Hash == WeaponHash.MarksmanRifle)
                             hash = WeaponComponentHash.LargeScope;
-                        else if ((int)weapon.Hash == -1074790547 || (int)weapon.Hash == -270015777)
+                        else if (weapon.Hash == WeaponHash.AssaultRifle || weapon.Hash == WeaponHash.AssaultSMG)
                             hash = WeaponComponentHash.MacroScope;
                     }
                 }

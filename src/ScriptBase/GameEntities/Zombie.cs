@@ -193,7 +193,7 @@ namespace ScriptBase.GameEntities
                     if (_anim.HasPlayed)
                     {
                         _anim.HasPlayed = false;
-                        Function.Call((Hash)0x97FF36A1D40EA00A, _ped.Handle, "special_ped@zombie@monologue_1@monologue_1i", "iamundead_8", -4.0f);
+                        Function.Call(Hash.STOP_ANIM_TASK, _ped.Handle, "special_ped@zombie@monologue_1@monologue_1i", "iamundead_8", -4.0f);
                         Function.Call(Hash.SET_PED_ALTERNATE_MOVEMENT_ANIM, _ped.Handle, 2, "move_m@alien", "alien_run", 2.0, 1);
                         GoToTarget(_ped, _target, true);
                     }
