@@ -40,15 +40,15 @@ public static class Utils {
     }
 
     public static Vector3 RotationToDirection (Vector3 Rotation) {
-        double num = ToRadians (Rotation.Z);
-        double num1 = ToRadians (Rotation.X);
-        double num2 = Math.Abs (Convert.ToDouble (Math.Cos (num1)));
-        Vector3 drotationVector = new Vector3 {
-        X = (float) (Convert.ToDouble (-Math.Sin (num)) * num2),
-        Y = (float) (Convert.ToDouble (Math.Cos (num)) * num2),
-        Z = (float) Convert.ToDouble (Math.Sin (num1))
+        double z = ToRadians (Rotation.Z);
+        double x = ToRadians (Rotation.X);
+        double cosX = Math.Abs (Math.Cos (x));
+        Vector3 direction = new Vector3 {
+        X = (float) (-Math.Sin (z) * cosX),
+        Y = (float) (Math.Cos (z) * cosX),
+        Z = (float) Math.Sin (x)
         };
-        return drotationVector;
+        return direction;
     }
 
     public static Vector3 RightVector (this Vector3 position, Vector3 up) {

@@ -26,11 +26,11 @@ namespace GTAV_CombatHUD
         /// </summary>
         private static List<HUDReward> externalHUDReward;
         /// <summary>
-        /// Lapse timers for the local and external streaks; timer1 is static because
+        /// Lapse timers for the local and external streaks; externalTimer is static because
         /// AddActiveReward starts it.
         /// </summary>
-        private Timer timer;
-        private static Timer timer1;
+        private Timer localTimer;
+        private static Timer externalTimer;
 
         /// <summary>
         /// Peds already handled; MonitorPeds skips them, and nothing ever removes them from this
@@ -62,8 +62,8 @@ namespace GTAV_CombatHUD
             // rewarded.
             DoInitialCleanup();
             this.Tick += OnTick;
-            timer = new Timer(1650);
-            timer1 = new Timer(1650);
+            localTimer = new Timer(1650);
+            externalTimer = new Timer(1650);
             deadPeds = new List<Ped>();
             activeHUDText = new List<HUDReward>();
             externalHUDReward = new List<HUDReward>();
@@ -95,18 +95,18 @@ namespace GTAV_CombatHUD
         {
             // The streak has ended: dead peds move to deadPeds so MonitorPeds will not count them
             // again, and the list empties so the next kill starts back at +100.
-            if (timer.Enabled && Game.GameTime > timer.Waiter)
+            if (localTimer.Enabled && Game.GameTime > localTimer.Waiter)
             {
                 activeHUDText.Where(x => x.Ped.IsDead).ToList().ForEach(x => deadPeds.Add(x.Ped));
                 activeHUDText.Clear();
-                timer.Enabled = false;
+                localTimer.Enabled = false;
             }
 
-            if (timer1.Enabled && Game.GameTime > timer1.Waiter)
+            if (externalTimer.Enabled && Game.GameTime > externalTimer.Waiter)
             {
                 externalHUDReward.Where(x => x.Ped.IsDead).ToList().ForEach(x => deadPeds.Add(x.Ped));
                 externalHUDReward.Clear();
-                timer1.Enabled = false;
+                externalTimer.Enabled = false;
             }
 
             for (int i = 0; i < activeHUDText.Count; i++)
@@ -220,7 +220,7 @@ namespace GTAV_CombatHUD
                         else text = "-";
                         var hudReward = new HUDReward(text, ped, oldPedData.Key.Position, Color.Red, GTA.Font.ChaletComprimeCologne, headPos);
                         activeHUDText.Add(hudReward);
-                        timer.Start();
+                        localTimer.Start();
                     }
                     else localPedsLastPos.Add(new KeyValuePair<Ped, Vector3>(ped, ped.Position));
                 }
@@ -228,7 +228,7 @@ namespace GTAV_CombatHUD
         }
 
         /// <summary>
-        /// Needs an existing instance, because the list and timer1 are created in the constructor.
+        /// Needs an existing instance, because the list and externalTimer are created in the constructor.
         /// The text is anchored at the head bone's coordinates, and Draw collapses it with the
         /// other external rewards.
         /// </summary>
@@ -237,7 +237,7 @@ namespace GTAV_CombatHUD
             var headId = new OutputArgument();
             Function.Call<bool>( Hash.GET_PED_HEAD_BONE_INDEX, ped.Handle, headId);
             externalHUDReward.Add(new HUDReward(text, ped, ped.GetBoneCoord((Bone)headId.GetResult<int>()), color));
-            timer1.Start();
+            externalTimer.Start();
         }
     }
 }

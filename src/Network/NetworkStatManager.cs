@@ -95,11 +95,9 @@ namespace Network {
         public static ZMUserInfo[] GetUserStatList () {
             if (!Initialized) return new ZMUserInfo[] { };
             try {
-                var arr = service.GetUserStatTable ();
+                var table = service.GetUserStatTable ();
 
-                var arr2 = arr.OrderBy (x => x.BestRound).ThenBy (x => x.BestKills).Reverse ().ToArray ();
-
-                return arr2;
+                return table.OrderBy (x => x.BestRound).ThenBy (x => x.BestKills).Reverse ().ToArray ();
             } catch {
                 return null;
             }

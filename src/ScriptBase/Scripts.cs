@@ -112,14 +112,14 @@ namespace ScriptBase
 
         public static Tuple<Vector3, float> GetClosestVehicleNode(Vector3 position)
         {
-            OutputArgument outPut = new OutputArgument(), outPut1 = new OutputArgument(), outPut2 = new OutputArgument();
+            OutputArgument outPosition = new OutputArgument(), outHeading = new OutputArgument(), outLanes = new OutputArgument();
             var vehPos = Vector3.Zero;
             
             for (var i = 0; i < 28; i++)
             {
-                Function.Call<bool>(Hash.GET_NTH_CLOSEST_VEHICLE_NODE_WITH_HEADING, position.X, position.Y, position.Z, i, outPut, outPut1, outPut2, 9, 3.0, 2.5);
-                vehPos = outPut.GetResult<Vector3>();
-                var vehHeading = outPut1.GetResult<float>();
+                Function.Call<bool>(Hash.GET_NTH_CLOSEST_VEHICLE_NODE_WITH_HEADING, position.X, position.Y, position.Z, i, outPosition, outHeading, outLanes, 9, 3.0, 2.5);
+                vehPos = outPosition.GetResult<Vector3>();
+                var vehHeading = outHeading.GetResult<float>();
 
                 if (!(Function.Call<bool>(Hash.IS_POINT_OBSCURED_BY_A_MISSION_ENTITY, vehPos.X, vehPos.Y, vehPos.Z, 5.0, 5.0, 5.0, 0)))
                 {
@@ -128,8 +128,8 @@ namespace ScriptBase
             }
             for (var i = 0; i < 28; i++)
             {
-                Function.Call(Hash.GET_NTH_CLOSEST_VEHICLE_NODE, position.X, position.Y, position.Z, i, outPut, 1, 3.0, 0);
-                vehPos = outPut.GetResult<Vector3>();
+                Function.Call(Hash.GET_NTH_CLOSEST_VEHICLE_NODE, position.X, position.Y, position.Z, i, outPosition, 1, 3.0, 0);
+                vehPos = outPosition.GetResult<Vector3>();
 
                 if (!(Function.Call<bool>(Hash.IS_POINT_OBSCURED_BY_A_MISSION_ENTITY, vehPos.X, vehPos.Y, vehPos.Z, 5.0, 5.0, 5.0, 0)))
                 {
@@ -145,13 +145,13 @@ namespace ScriptBase
         public static Vector3 GetClosestVehicleNode_CheckLOS(Vector3 position, Entity spawnEntity, List<GameEntities.Player> entitiesInSight)
         {
             //  find a vehicle node in random spawning pos , and then teleport the spawn entity there
-            OutputArgument outPut = new OutputArgument(), outPut1 = new OutputArgument(), outPut2 = new OutputArgument();
+            OutputArgument outPosition = new OutputArgument(), outHeading = new OutputArgument(), outLanes = new OutputArgument();
             var vehPos = Vector3.Zero;
             var hasLOSSpawn = true;
             for (var i = 5; i < 28; i++)
             {
-                Function.Call<bool>(Hash.GET_NTH_CLOSEST_VEHICLE_NODE_WITH_HEADING, position.X, position.Y, position.Z, i, outPut, outPut1, outPut2, 9, 3.0, 2.5);
-                vehPos = outPut.GetResult<Vector3>();
+                Function.Call<bool>(Hash.GET_NTH_CLOSEST_VEHICLE_NODE_WITH_HEADING, position.X, position.Y, position.Z, i, outPosition, outHeading, outLanes, 9, 3.0, 2.5);
+                vehPos = outPosition.GetResult<Vector3>();
 
                 if (!(Function.Call<bool>(Hash.IS_POINT_OBSCURED_BY_A_MISSION_ENTITY, vehPos.X, vehPos.Y, vehPos.Z, 5.0, 5.0, 5.0, 0)))
                 {
@@ -164,8 +164,8 @@ namespace ScriptBase
             }
             for (var i = 5; i < 28; i++)
             {
-                Function.Call(Hash.GET_NTH_CLOSEST_VEHICLE_NODE, position.X, position.Y, position.Z, i, outPut, 1, 3.0, 0);
-                vehPos = outPut.GetResult<Vector3>();
+                Function.Call(Hash.GET_NTH_CLOSEST_VEHICLE_NODE, position.X, position.Y, position.Z, i, outPosition, 1, 3.0, 0);
+                vehPos = outPosition.GetResult<Vector3>();
 
                 if (!(Function.Call<bool>(Hash.IS_POINT_OBSCURED_BY_A_MISSION_ENTITY, vehPos.X, vehPos.Y, vehPos.Z, 5.0, 5.0, 5.0, 0)))
                 {
@@ -185,9 +185,7 @@ namespace ScriptBase
         {
             OutputArgument outPutArgument = new OutputArgument();
             Function.Call(Hash.NETWORK_HANDLE_FROM_PLAYER, Game.Player.Handle, outPutArgument);
-            var handle = outPutArgument.GetResult<int>();
-
-            return handle;
+            return outPutArgument.GetResult<int>();
         }
 
 

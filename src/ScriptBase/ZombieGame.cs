@@ -157,17 +157,17 @@ namespace ScriptBase
 
         public void UpdateGameArea()
         {
-            var g = World.GetAllPeds();
+            var peds = World.GetAllPeds();
             int[] filter = { ScriptBase.ZombieRelationshipGroup, ScriptBase.PlayerRelationshipGroup, ScriptBase.AmbientRelationshipGroup };
-            foreach (var gg in g)
+            foreach (var ped in peds)
             {
-                if (filter.Any(x => gg.RelationshipGroup == x) || gg.Handle == Game.Player.Character.Handle)
+                if (filter.Any(x => ped.RelationshipGroup == x) || ped.Handle == Game.Player.Character.Handle)
                     continue;
                 foreach (var zombie in zombiesAlive)
                 {
-                    if (Function.Call<bool>(Hash.IS_PED_FLEEING, gg.Handle))
+                    if (Function.Call<bool>(Hash.IS_PED_FLEEING, ped.Handle))
                         break;
-                    gg.Task.FleeFrom(zombie.Ped);
+                    ped.Task.FleeFrom(zombie.Ped);
                     break;
                 }
             }

@@ -18,29 +18,29 @@ namespace ScriptBase.GameObjects
         public static bool CheckForReward(Zombie zombie)
         {
             RoundInfo info = ScriptBase.CurrentGame.RoundInfo;
-            int num = Utils.GetRandomItem(Enumerable.Range(1, 1000));
-            if (num < info.RewardProbability3)
+            int draw = Utils.GetRandomItem(Enumerable.Range(1, 1000));
+            if (draw < info.RewardProbability3)
             {
                 MoneyDrop moneyObject = new MoneyDrop(zombie.Ped.Position, 5000);
                 moneyObject.Create();
 
                 return true;
             }
-            else if (num < info.RewardProbability2)
+            else if (draw < info.RewardProbability2)
             {
                 MoneyDrop moneyObject = new MoneyDrop(zombie.Ped.Position, 3000);
                 moneyObject.Create();
 
                 return true;
             }
-            else if (num < info.RewardProbability1)
+            else if (draw < info.RewardProbability1)
             {
                 MoneyDrop moneyObject = new MoneyDrop(zombie.Ped.Position, 2000);
                 moneyObject.Create();
 
                 return true;
             }
-            else if (num < info.LootProbability)
+            else if (draw < info.LootProbability)
             {
                 LootType lootType = Utils.GetRandomItem<LootType>(LootType.Armour);
                 Loot loot = new Loot(lootType);

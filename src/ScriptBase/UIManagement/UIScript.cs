@@ -24,25 +24,25 @@ namespace ScriptBase.UIManagement
             // Right Text
             // GTA 5 default resolution is 720p, we must find how big our res is
             // and use that to calculate where the text should be.
-            float AdjTopRDis = (float)-0.0045;
+            float xOffset = -0.0045f;
 
             // For example, a width of 1280 gives -5.76, which the int cast below truncates to -5,
             // so the text x is 227; at 1920 the x is 224.
-            AdjTopRDis *= Game.ScreenResolution.Width;
+            xOffset *= Game.ScreenResolution.Width;
 
-            string CashAmount = string.Format("Cash ~g~{0}", ScriptBase.CurrentGame.MainPlayer.Balance);
-            int CurrentRound = ScriptBase.CurrentGame.CurrentRound;
+            string cashText = string.Format("Cash ~g~{0}", ScriptBase.CurrentGame.MainPlayer.Balance);
+            int round = ScriptBase.CurrentGame.CurrentRound;
 
             if (ScriptBase.UserConfig.CashHUD)
             {
-                UIText txt_r = new UIText(CashAmount, new Point((int)AdjTopRDis + 232, 661), 0.5F, Color.White, GTA.Font.Monospace, false);
-                txt_r.Draw();
+                UIText money = new UIText(cashText, new Point((int)xOffset + 232, 661), 0.5F, Color.White, GTA.Font.Monospace, false);
+                money.Draw();
             }
 
             if (ScriptBase.UserConfig.RoundCounter)
             {
-                UIText txt_r1 = new UIText($"Round ~r~{CurrentRound}", new Point((int)AdjTopRDis + 232, 681), 0.5F, Color.White, GTA.Font.Monospace, false);
-                txt_r1.Draw();
+                UIText rounds = new UIText($"Round ~r~{round}", new Point((int)xOffset + 232, 681), 0.5F, Color.White, GTA.Font.Monospace, false);
+                rounds.Draw();
             }
 
         }
