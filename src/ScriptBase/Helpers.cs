@@ -209,7 +209,7 @@ namespace ScriptBase
         public static T GetRandomListItem<T>(List<T> list)
         {
             int index = new Random(Guid.NewGuid().GetHashCode()).Next(0, list.Count);
-            return (T)list[index];
+            return list[index];
         }
 
     }

@@ -180,9 +180,9 @@ namespace ScriptBase.GameEntities
 
         public void GiveAmmo(int percentage = 100)
         {
-            OutputArgument arg0 = new OutputArgument();
-            Function.Call(Hash.GET_MAX_AMMO, _ped.Handle, (int)_ped.Weapons.Current.Hash, arg0);
-            int ammo = (arg0.GetResult<int>() * percentage) / 100;
+            OutputArgument maxAmmo = new OutputArgument();
+            Function.Call(Hash.GET_MAX_AMMO, _ped.Handle, (int)_ped.Weapons.Current.Hash, maxAmmo);
+            int ammo = (maxAmmo.GetResult<int>() * percentage) / 100;
             int ammoInClip = Function.Call<int>(Hash.GET_AMMO_IN_PED_WEAPON, _ped.Handle, (int)_ped.Weapons.Current.Hash);
             Function.Call(Hash.SET_PED_AMMO_BY_TYPE, _ped.Handle, Function.Call<int>(Hash.GET_PED_AMMO_TYPE_FROM_WEAPON, _ped.Handle, (int)_ped.Weapons.Current.Hash), ammoInClip + ammo);
         }
@@ -206,9 +206,7 @@ namespace ScriptBase.GameEntities
 
         public bool GiveVehicleArmour()
         {
-            bool ped_in_vehicle = _ped.IsInVehicle();
-
-            if (ped_in_vehicle)
+            if (_ped.IsInVehicle())
             {
                 var props = World.GetNearbyProps(_ped.Position, 5);
                 var hashes = props.Select(x => x.Model.Hash);
@@ -421,8 +419,8 @@ namespace ScriptBase.GameEntities
                     }
                 }
 
-                Function.Call((Hash)0xD966D51AA5B28BB9, _ped.Handle, (int)weapon.Hash, (int)(uint)hash);
-                if (Function.Call<bool>((Hash)0xC593212475FAE340, _ped.Handle, (int)weapon.Hash, (int)(uint)hash))
+                Function.Call((Hash)0xD966D51AA5B28BB9, _ped.Handle, (int)weapon.Hash, (int)hash);
+                if (Function.Call<bool>((Hash)0xC593212475FAE340, _ped.Handle, (int)weapon.Hash, (int)hash))
                     return true;
                 else
                     return false;

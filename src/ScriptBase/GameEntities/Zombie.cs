@@ -143,11 +143,11 @@ namespace ScriptBase.GameEntities
         {
             if (_ped.IsDead)
             {
-                Ped mKiller = new Ped(Function.Call<int>(Hash.GET_PED_SOURCE_OF_DEATH, _ped.Handle));
-                Player i = players.Find(item => mKiller.Handle == item.Ped.Handle);
-                if (i != null)
+                Ped killerPed = new Ped(Function.Call<int>(Hash.GET_PED_SOURCE_OF_DEATH, _ped.Handle));
+                Player player = players.Find(item => killerPed.Handle == item.Ped.Handle);
+                if (player != null)
                 {
-                    killer = i;
+                    killer = player;
                 }
                 else
                 {
@@ -175,11 +175,11 @@ namespace ScriptBase.GameEntities
 
                     if (!_target.IsGettingUp && _target.IsUpright && Function.Call<float>(Hash.GET_ENTITY_ANIM_CURRENT_TIME, _ped.Handle, "special_ped@zombie@monologue_1@monologue_1i", "iamundead_8") > 0.0766f)
                     {
-                        List<Bone> mBones = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<Bone>(Enum.GetValues(typeof(Bone))));
+                        List<Bone> bones = Enum.GetValues(typeof(Bone)).Cast<Bone>().ToList();
                         Vector3 l_hand = _ped.GetBoneCoord(Bone.SKEL_L_Hand), r_hand = _ped.GetBoneCoord(Bone.SKEL_R_Hand);
 
-                        Bone l_hand_bone = mBones.FirstOrDefault(x => l_hand.DistanceTo(_target.GetBoneCoord(x)) < 0.163f),
-                            r_hand_bone = mBones.FirstOrDefault(x => r_hand.DistanceTo(_target.GetBoneCoord(x)) < 0.163f);
+                        Bone l_hand_bone = bones.FirstOrDefault(x => l_hand.DistanceTo(_target.GetBoneCoord(x)) < 0.163f),
+                            r_hand_bone = bones.FirstOrDefault(x => r_hand.DistanceTo(_target.GetBoneCoord(x)) < 0.163f);
 
                         if (l_hand_bone != Bone.SKEL_ROOT || r_hand_bone != Bone.SKEL_ROOT)
                         {
@@ -216,7 +216,7 @@ namespace ScriptBase.GameEntities
 
                                 position += _target.ForwardVector * _target.CurrentVehicle.CurrentRPM * 200f;
 
-                                Vector3 pos = Scripts.GetClosestVehicleNode_CheckLOS(position, _ped, CurrentGame.Players);
+                                Scripts.GetClosestVehicleNode_CheckLOS(position, _ped, CurrentGame.Players);
 
                                 _ped.IsVisible = true;
 
@@ -308,7 +308,7 @@ namespace ScriptBase.GameEntities
 
         public void BeginFightTask(Ped ped, Ped target)
         {
-            var list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Range(1, 1000));
+            var list = Enumerable.Range(1, 1000).ToList();
             int dice = Utils.GetRandomItem(list);
             bool fast = dice < (CurrentGame.CurrentRound * 70);
 

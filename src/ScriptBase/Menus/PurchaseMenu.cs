@@ -12,38 +12,38 @@ namespace ScriptBase.Menus
 {
     public class PurchaseMenu<T> : UIMenu
     {
-        Type t;
+        Type itemType;
         public PurchaseMenu(T item, string name, int cost) : base("Purchase Item", name, new System.Drawing.Point(20, 10))
         {
-            t = typeof(T);
-            UIMenuItem uimenuitem = new UIMenuItem("Yes");
-            uimenuitem.SetRightBadge(BadgeStyle.Tick);
-            uimenuitem.Activated += delegate (UIMenu x, UIMenuItem y)
+            itemType = typeof(T);
+            UIMenuItem menuItem = new UIMenuItem("Yes");
+            menuItem.SetRightBadge(BadgeStyle.Tick);
+            menuItem.Activated += delegate (UIMenu x, UIMenuItem y)
             {
                 CompletePurchase(item, cost);
             };
-            AddItem(uimenuitem);
-            uimenuitem = new UIMenuItem("No");
-            uimenuitem.Activated += delegate (UIMenu x, UIMenuItem y)
+            AddItem(menuItem);
+            menuItem = new UIMenuItem("No");
+            menuItem.Activated += delegate (UIMenu x, UIMenuItem y)
             {
                 GoBack();
             };
-            AddItem(uimenuitem);
+            AddItem(menuItem);
             RefreshIndex();
         }
         public void CompletePurchase(T item, int cost)
         {
-            if (t == typeof(WeaponHash))
+            if (itemType == typeof(WeaponHash))
                 PurchaseWeapon((WeaponHash)(object)item, cost);
-            else if (t == typeof(WeaponComponent))
+            else if (itemType == typeof(WeaponComponent))
                 PurchaseWeaponComponent((WeaponComponent)(object)item, cost);
-            else if (t == typeof(Airdrop))
+            else if (itemType == typeof(Airdrop))
                 PurchaseAirdrop(cost);
-            else if (t == typeof(Missile))
+            else if (itemType == typeof(Missile))
                 PurchaseMissile(cost);
-            else if (t == typeof(Vehicle))
+            else if (itemType == typeof(Vehicle))
                 PurchaseVehicleArmour(cost);
-            else if (t == typeof(Loot))
+            else if (itemType == typeof(Loot))
             {
                 LootType lootType = ((Loot)(object)item).Type;
                 if (lootType == LootType.Health)
@@ -87,13 +87,13 @@ namespace ScriptBase.Menus
         void PurchaseAmmo()
         {
             Ped player = ScriptBase.CurrentGame.MainPlayer.Ped;
-            BuyableWeapon i = Resources.BuyableWeapons.FirstOrDefault((BuyableWeapon x) => (WeaponHash)x.Hash == player.Weapons.Current.Hash);
-            if (i.Equals(default(BuyableWeapon))) return;
-            if (ScriptBase.CurrentGame.MainPlayer.Balance >= i.AmmoCost)
+            BuyableWeapon weapon = Resources.BuyableWeapons.FirstOrDefault((BuyableWeapon x) => x.Hash == player.Weapons.Current.Hash);
+            if (weapon.Equals(default(BuyableWeapon))) return;
+            if (ScriptBase.CurrentGame.MainPlayer.Balance >= weapon.AmmoCost)
             {
                 ScriptBase.CurrentGame.MainPlayer.GiveAmmo(15);
-                ScriptBase.CurrentGame.MainPlayer.RemoveFromBalance(i.AmmoCost);
-                UI.ShowSubtitle(string.Format("{0}-{1}", "~r~", i.AmmoCost));
+                ScriptBase.CurrentGame.MainPlayer.RemoveFromBalance(weapon.AmmoCost);
+                UI.ShowSubtitle(string.Format("{0}-{1}", "~r~", weapon.AmmoCost));
             }
             else
             {

@@ -38,9 +38,7 @@ namespace ScriptBase.Pickups
         }
         public static int CreatePickup(PickupInfo args)
         {
-            Model model;
-            string argModel = args.Model;
-            model = argModel != null ? new Model(argModel) : new Model(-1);
+            Model model = args.Model != null ? new Model(args.Model) : new Model(-1);
             if (model.Hash != -1 && !model.IsLoaded)
             {
                 model.Request(1000);

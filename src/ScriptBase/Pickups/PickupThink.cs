@@ -16,12 +16,11 @@ namespace ScriptBase.Pickups
             offset.Z = 0.5711f;
             if (Game.Player.Character.IsShooting)
             {
-                Vector3 p41;
-                Entity wep = Function.Call<Entity>(Hash.GET_CURRENT_PED_WEAPON_ENTITY_INDEX, Game.Player.Character.Handle);
+                Vector3 origin;
                 RaycastResult castResult = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + Utils.RotationToDirection(GameplayCamera.Rotation) * 500f, IntersectOptions.Everything);
                 if (castResult.DitHitAnything)
                 {
-                    p41 = Function.Call<Vector3>(Hash.GET_OFFSET_FROM_ENTITY_IN_WORLD_COORDS, Game.Player.Character.Handle, offset.X, offset.Y, offset.Z);
+                    origin = Function.Call<Vector3>(Hash.GET_OFFSET_FROM_ENTITY_IN_WORLD_COORDS, Game.Player.Character.Handle, offset.X, offset.Y, offset.Z);
                     if (Game.Player.Character.IsShooting)
                     {
                         if (!Function.Call<bool>(Hash.HAS_WEAPON_ASSET_LOADED, 2138347493))
@@ -29,9 +28,9 @@ namespace ScriptBase.Pickups
                             Function.Call(Hash.REQUEST_WEAPON_ASSET, 2138347493);
                             while (!Function.Call<bool>(Hash.HAS_WEAPON_ASSET_LOADED, 2138347493)) Script.Wait(0);
                         }
-                        Function.Call(Hash.SHOOT_SINGLE_BULLET_BETWEEN_COORDS, p41.X, p41.Y, p41.Z, castResult.HitCoords.X, castResult.HitCoords.Y, castResult.HitCoords.Z, (15), 1, 2138347493, Game.Player.Character.Handle, 1, 1, (float)3.2128369E+09);
-                        Function.Call(Hash.SHOOT_SINGLE_BULLET_BETWEEN_COORDS, p41.X - 0.2, p41.Y, p41.Z, castResult.HitCoords.X, castResult.HitCoords.Y, castResult.HitCoords.Z, (15), 1, 2138347493, Game.Player.Character.Handle, 1, 1, (float)3.2128369E+09);
-                        Function.Call(Hash.SHOOT_SINGLE_BULLET_BETWEEN_COORDS, p41.X + 0.2, p41.Y, p41.Z, castResult.HitCoords.X, castResult.HitCoords.Y, castResult.HitCoords.Z, (15), 1, 2138347493, Game.Player.Character.Handle, 1, 1, (float)3.2128369E+09);
+                        Function.Call(Hash.SHOOT_SINGLE_BULLET_BETWEEN_COORDS, origin.X, origin.Y, origin.Z, castResult.HitCoords.X, castResult.HitCoords.Y, castResult.HitCoords.Z, (15), 1, 2138347493, Game.Player.Character.Handle, 1, 1, (float)3.2128369E+09);
+                        Function.Call(Hash.SHOOT_SINGLE_BULLET_BETWEEN_COORDS, origin.X - 0.2, origin.Y, origin.Z, castResult.HitCoords.X, castResult.HitCoords.Y, castResult.HitCoords.Z, (15), 1, 2138347493, Game.Player.Character.Handle, 1, 1, (float)3.2128369E+09);
+                        Function.Call(Hash.SHOOT_SINGLE_BULLET_BETWEEN_COORDS, origin.X + 0.2, origin.Y, origin.Z, castResult.HitCoords.X, castResult.HitCoords.Y, castResult.HitCoords.Z, (15), 1, 2138347493, Game.Player.Character.Handle, 1, 1, (float)3.2128369E+09);
                     }
                 }
             }
@@ -40,7 +39,6 @@ namespace ScriptBase.Pickups
         {
             if (Game.Player.Character.IsShooting)
             {
-                Entity wep = Function.Call<Entity>(Hash.GET_CURRENT_PED_WEAPON_ENTITY_INDEX, Game.Player.Character.Handle);
                 RaycastResult castResult = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + Utils.RotationToDirection(GameplayCamera.Rotation) * 500f, IntersectOptions.Everything);
                 if (castResult.DitHitAnything)
                 {
@@ -52,7 +50,6 @@ namespace ScriptBase.Pickups
         {
             if (Game.Player.Character.IsShooting)
             {
-                Entity wep = Function.Call<Entity>(Hash.GET_CURRENT_PED_WEAPON_ENTITY_INDEX, Game.Player.Character.Handle);
                 RaycastResult castResult = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + Utils.RotationToDirection(GameplayCamera.Rotation) * 500f, IntersectOptions.Everything);
                 if (castResult.DitHitAnything)
                 {
@@ -79,7 +76,6 @@ namespace ScriptBase.Pickups
         {
             if (Function.Call<bool>(Hash.IS_PED_SHOOTING, Game.Player.Character.Handle))
             {
-                Entity wep = Function.Call<Entity>(Hash.GET_CURRENT_PED_WEAPON_ENTITY_INDEX, Game.Player.Character.Handle);
                 RaycastResult castResult = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + Utils.RotationToDirection(GameplayCamera.Rotation) * 500f, IntersectOptions.Everything);
                 if (castResult.DitHitAnything)
                 {
