@@ -75,14 +75,13 @@ namespace ScriptBase.GameEntities
             }
         }
 
-        public AmbientJet(Vector3 StartPos, Vector3 EndPos)
+        public AmbientJet(Vector3 startPos, Vector3 endPos)
         {
-            _startPos = StartPos;
-            _endPos = EndPos;
+            _startPos = startPos;
+            _endPos = endPos;
             _vehicle = Scripts.CreateVehicle("LAZER", _startPos);
             _ped = Create(PedHash.Pilot01SMM, _startPos, _endPos);
             _gearState = LandingGearState.Down;
-            _isLootCourier = IsLootCourier;
             _mTimer = new Timer();
             _exists = true;
             _tickCount = 0;
@@ -90,12 +89,12 @@ namespace ScriptBase.GameEntities
 
         }
 
-        private Ped Create(PedHash hash, Vector3 _startPos, Vector3 _endPos) {
+        private Ped Create(PedHash hash, Vector3 startPos, Vector3 endPos) {
             var model = new Model(hash);
             model.Request(1000);
-            _ped = Function.Call<Ped>(Hash.CREATE_PED, 26, (int)hash, _startPos.X, _startPos.Y, _startPos.Z, 0, Convert.ToUInt32(InitializeScript.onlineMode), false);
+            _ped = Function.Call<Ped>(Hash.CREATE_PED, 26, (int)hash, startPos.X, startPos.Y, startPos.Z, 0, Convert.ToUInt32(InitializeScript.onlineMode), false);
             Function.Call(Hash.SET_PED_INTO_VEHICLE, _ped.Handle, _vehicle.Handle, -1);
-            Function.Call<bool>(Hash.TASK_PLANE_MISSION, _ped.Handle, _vehicle.Handle, _endPos.X, _endPos.Y, _endPos.Z + 100.0f, 60.0f, 1, _vehicle.Model.Hash, 786599, 5.0, -1);
+            Function.Call<bool>(Hash.TASK_PLANE_MISSION, _ped.Handle, _vehicle.Handle, endPos.X, endPos.Y, endPos.Z + 100.0f, 60.0f, 1, _vehicle.Model.Hash, 786599, 5.0, -1);
             ScriptBase.CurrentGame.AmbientJets.Add(this);
             return _ped;
         }
@@ -122,8 +121,8 @@ namespace ScriptBase.GameEntities
             }
         }
 
-        public void SetupAirdropInventory(List<Loot> Contents) {
-            _airdrop = new Airdrop(Contents);
+        public void SetupAirdropInventory(List<Loot> contents) {
+            _airdrop = new Airdrop(contents);
             _isLootCourier = true;
         }
 

@@ -39,9 +39,9 @@ namespace ScriptBase.GameObjects
         public bool PickedUp { get => _pickedUp; set => _pickedUp = value; }
         public bool Purchased { get => _purchased; set => _purchased = value; }
 
-        public Airdrop(List<Loot> Contents)
+        public Airdrop(List<Loot> contents)
         {
-            _contents = Contents;
+            _contents = contents;
             _position = Vector3.Zero;
             _pickupObject = null;
             _aliveTime = 0;
@@ -51,10 +51,10 @@ namespace ScriptBase.GameObjects
             _mTimer = new Timer();
         }
 
-        public void Create(Vector3 _position)
+        public void Create(Vector3 position)
         {
             _spawnTime = Game.GameTime;
-            this._position = _position;
+            _position = position;
             int pickup = Function.Call<int>(Hash.GET_HASH_KEY, "PICKUP_MONEY_VARIABLE");
             Model model = new Model("prop_box_wood05a");
             // The model is requested with a 1000 ms wait before its hash is passed to the pickup
