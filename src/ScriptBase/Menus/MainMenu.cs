@@ -129,7 +129,7 @@ namespace ScriptBase.Menus
         }
 
         /// <summary>
-        /// Geet Local User ID for setting up stat service and player submission backend
+        /// Gets the local user ID for setting up stat service and player submission backend
         /// </summary>
         void InitServiceConnect()
         {
