@@ -23,7 +23,7 @@ namespace Ini {
       public string IniReadValue(string Section, string Key) {
          StringBuilder temp = new StringBuilder(255);
          // A missing key reads back as the empty default.
-         int i = GetPrivateProfileString(Section, Key, "", temp, 255, path);
+         GetPrivateProfileString(Section, Key, "", temp, 255, path);
          return temp.ToString();
       }
    }

@@ -30,9 +30,9 @@ namespace ScriptBase
         public unsafe void StartAnimation()
         {
             Function.Call(Hash.TASK_PLAY_ANIM, 0, _animArgs.Last().animDict, _animArgs.Last().animName, 8.0f, 0, -1, 48, 0, 0, 0, 0);
-            int _tempSeqHandle;
-            Function.Call(Hash.OPEN_SEQUENCE_TASK, &_tempSeqHandle);
-            _seqHandle = _tempSeqHandle;            
+            int sequence;
+            Function.Call(Hash.OPEN_SEQUENCE_TASK, &sequence);
+            _seqHandle = sequence;            
 
             foreach(AnimationArgs animArg in _animArgs)
             {
@@ -44,7 +44,7 @@ namespace ScriptBase
             
             Function.Call(Hash.CLOSE_SEQUENCE_TASK, _seqHandle);
             Function.Call(Hash.TASK_PERFORM_SEQUENCE, _ped.Handle, _seqHandle);
-            Function.Call(Hash.CLEAR_SEQUENCE_TASK, &_tempSeqHandle);
+            Function.Call(Hash.CLEAR_SEQUENCE_TASK, &sequence);
             Script.Wait(100);
             HasPlayed = true;
         }
