@@ -117,7 +117,7 @@ namespace ScriptBase
                             OutputArgument headShotResult = new OutputArgument();
                             if (Function.Call<bool>(Hash.GET_PED_LAST_DAMAGE_BONE, zombiesAlive[i].Ped.Handle, headShotResult))
                             {
-                                if (headShotResult.GetResult<int>() == 31086)
+                                if (headShotResult.GetResult<int>() == (int)Bone.SKEL_Head)
                                 {
                                     plyr.AddToHeadshots(1);
                                 }

@@ -240,7 +240,7 @@ namespace ScriptBase.GameEntities
                     OutputArgument argument = new OutputArgument();
                     if (Function.Call<bool>(Hash.GET_PED_LAST_DAMAGE_BONE, _ped.Handle, argument))
                     {
-                        if (!(argument.GetResult<int>() == 31086)) // Not a head hit
+                        if (!(argument.GetResult<int>() == (int)Bone.SKEL_Head)) // Not a head hit
                         {
                             CurrentGame.MainPlayer.AddToBalance(Utils.GetRandomItem(Enumerable.Range(5, 20)));
                         }
