@@ -23,8 +23,8 @@ namespace GTAV_Zombie {
 
         int timerCountdown = 20;
 
-        public Airdrop(List<Loot> Contents) {
-            _contents = Contents;
+        public Airdrop(List<Loot> contents) {
+            _contents = contents;
             _position = Vector3.Zero;
             _pickupObject = null;
             _aliveTime = 0;
@@ -34,15 +34,15 @@ namespace GTAV_Zombie {
             _mTimer = new Timer();
         }
 
-        public void Create(Vector3 _position) {
+        public void Create(Vector3 position) {
             _spawnTime = Game.GameTime;
-            this._position = _position;
+            _position = position;
 
-            int num = Function.Call<int>(Hash.GET_HASH_KEY, "PICKUP_MONEY_VARIABLE");
+            int pickupHash = Function.Call<int>(Hash.GET_HASH_KEY, "PICKUP_MONEY_VARIABLE");
             Model model = new Model("prop_box_wood05a");
             model.Request(1000);
 
-            _pickupObject = new Prop(Function.Call<int>(Hash.CREATE_AMBIENT_PICKUP, num, (_position.X), (_position.Y), (_position.Z), 0, 0, model.Hash, 1, 1));
+            _pickupObject = new Prop(Function.Call<int>(Hash.CREATE_AMBIENT_PICKUP, pickupHash, (_position.X), (_position.Y), (_position.Z), 0, 0, model.Hash, 1, 1));
             Blip parachuteBlip = _pickupObject.AddBlip();
             parachuteBlip.Sprite = BlipSprite.Parachute;
             parachuteBlip.IsFlashing = true;

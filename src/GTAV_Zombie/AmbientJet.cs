@@ -29,16 +29,15 @@ namespace GTAV_Zombie
         public Vector3 EndPos { get => _endPos; set => _endPos = value; }
         public bool Exists { get => _exists; set => _exists = value; }
 
-        public AmbientJet(Vector3 StartPos, Vector3 EndPos)
+        public AmbientJet(Vector3 startPos, Vector3 endPos)
         {
-            _startPos = StartPos;
-            _endPos = EndPos;
+            _startPos = startPos;
+            _endPos = endPos;
 
             _vehicle = Scripts.CreateVehicle("LAZER", this._startPos);
             _ped = Create(PedHash.Pilot01SMY, _startPos, _endPos);
 
             _gearState = LandingGearState.Down;
-            _isLootCourier = IsLootCourier;
             _mTimer = new Timer();
             _exists = true;
             _tickCount = 0;
@@ -46,15 +45,15 @@ namespace GTAV_Zombie
             _ped.RelationshipGroup = GTAV_Zombie.AmbientRelationshipGroup;
         }
 
-        private Ped Create(PedHash hash, Vector3 _startPos, Vector3 _endPos)
+        private Ped Create(PedHash hash, Vector3 startPos, Vector3 endPos)
         {
             Model tempModel = new Model(hash);
             tempModel.Request(1000);
 
-            this._ped = Function.Call<Ped>(Hash.CREATE_PED, 26, (int)hash, _startPos.X, _startPos.Y, _startPos.Z,
+            this._ped = Function.Call<Ped>(Hash.CREATE_PED, 26, (int)hash, startPos.X, startPos.Y, startPos.Z,
             0, (float)Convert.ToUInt32(InitializeScript.onlineMode), 0);
             Function.Call(Hash.SET_PED_INTO_VEHICLE, this._ped.Handle, this._vehicle.Handle, -1);
-            Function.Call<bool>(Hash.TASK_VEHICLE_DRIVE_TO_COORD, this._ped.Handle, this._vehicle.Handle, _endPos.X, _endPos.Y, _endPos.Z + 100f, 60f, 1,
+            Function.Call<bool>(Hash.TASK_VEHICLE_DRIVE_TO_COORD, this._ped.Handle, this._vehicle.Handle, endPos.X, endPos.Y, endPos.Z + 100f, 60f, 1,
                 this._vehicle.Model.Hash, 786599, 5d, -1);
 
             GTAV_Zombie.CurrentGame.AmbientJets.Add(this);
@@ -84,10 +83,10 @@ namespace GTAV_Zombie
             }
         }
 
-        public void SetupAirdropInventory(List<Loot> Contents)
+        public void SetupAirdropInventory(List<Loot> contents)
         {
             //Set Up the Aidrop Airdrop
-            _airdrop = new Airdrop(Contents);
+            _airdrop = new Airdrop(contents);
             _isLootCourier = true;
         }
 

@@ -89,23 +89,23 @@ namespace GTAV_Zombie
             }
         }
 
-        public AmbientPed(VehicleHash _vehicleHash, PedHash _pedHash, Vector3 StartPos, Vector3 EndPos)
+        public AmbientPed(VehicleHash vehicleHash, PedHash pedHash, Vector3 startPos, Vector3 endPos)
         {
-            Tuple<Vector3, float> startPos = Scripts.GetClosestVehicleNode(StartPos);
-            Tuple<Vector3, float> endPos = Scripts.GetClosestVehicleNode(EndPos);
-            _vehicle = Scripts.CreateVehicle(_vehicleHash, startPos.Item1, startPos.Item2, true);
-            _startPos = startPos.Item1;
-            _endPos = endPos.Item1;
+            Tuple<Vector3, float> startNode = Scripts.GetClosestVehicleNode(startPos);
+            Tuple<Vector3, float> endNode = Scripts.GetClosestVehicleNode(endPos);
+            _vehicle = Scripts.CreateVehicle(vehicleHash, startNode.Item1, startNode.Item2, true);
+            _startPos = startNode.Item1;
+            _endPos = endNode.Item1;
             // Create reads _vehicle, so this call must follow vehicle creation; the instance is
             // added to AmbientPeds inside Create, before Ped is set here.
-            _ped = Create(_pedHash, _startPos, _endPos);
+            _ped = Create(pedHash, _startPos, _endPos);
             _mTimer = new Timer();
             _exists = true;
             _tickCount = 0;
             _ped.RelationshipGroup = GTAV_Zombie.AmbientRelationshipGroup;
         }
 
-        private unsafe Ped Create(PedHash hash, Vector3 _startPos, Vector3 _endPos)
+        private unsafe Ped Create(PedHash hash, Vector3 startPos, Vector3 endPos)
         {
             Model model = new Model(hash);
             model.Request(1000);
@@ -125,7 +125,7 @@ namespace GTAV_Zombie
             TaskSequence sequence = new TaskSequence();
             // Natives given ped 0 while the sequence is open are recorded into it rather than run,
             // so the drive to the end node becomes the sequence's first step.
-            Function.Call(GTA.Native.Hash.TASK_VEHICLE_DRIVE_TO_COORD_LONGRANGE, 0, _vehicle.Handle, _endPos.X, _endPos.Y, _endPos.Z, 20d, 786469, 10d);
+            Function.Call(GTA.Native.Hash.TASK_VEHICLE_DRIVE_TO_COORD_LONGRANGE, 0, _vehicle.Handle, endPos.X, endPos.Y, endPos.Z, 20d, 786469, 10d);
             Function.Call( (GTA.Native.Hash)0xD3DBCE61A490BE02  ,0, _vehicle.Handle, 256  );
             sequence.Close();
             ped.Task.PerformSequence(sequence);

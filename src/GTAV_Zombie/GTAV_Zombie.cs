@@ -172,7 +172,7 @@ namespace GTAV_Zombie
             return config;
         }
 
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
             if (CurrentGame != null && CurrentGame.GameActive == true)
             {
@@ -181,7 +181,7 @@ namespace GTAV_Zombie
             World.RemoveRelationshipGroup(PlayerRelationshipGroup);
             World.RemoveRelationshipGroup(ZombieRelationshipGroup);
             World.RemoveRelationshipGroup(AmbientRelationshipGroup);
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
     }
 }

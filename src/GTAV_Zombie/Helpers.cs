@@ -206,13 +206,12 @@ namespace GTAV_Zombie {
         /// do not share a clock-based seed and repeat the same pick.
         /// </summary>
         public static T GetRandomListItem<T>(List<T> list) {
-            Type t = typeof(T);
             Random random = new Random(Guid.NewGuid().GetHashCode());
             // The upper bound is exclusive, so the index runs from 0 to Count - 1; on an empty
             // list it is 0 and the indexer throws ArgumentOutOfRangeException.
             int randomIndex = random.Next(0, list.Count);
 
-            return (T)(object)list[randomIndex];
+            return list[randomIndex];
         }
     }
 }

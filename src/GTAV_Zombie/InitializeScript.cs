@@ -44,7 +44,7 @@ namespace GTAV_Zombie
                 players[0].AddToBalance(50000);
             }
 
-            Function.Call((Hash)0x2206BF9A37B7F724, "FocusOut", 0, true);
+            Function.Call(Hash._START_SCREEN_EFFECT, "FocusOut", 0, true);
             Function.Call((Hash)0x19E00D7322C6F85B, true);
 
             Scripts.FadeInScreen(200, 2000);

@@ -15,7 +15,6 @@ namespace GTAV_Zombie {
             spawnPoint.Z = 0.5711f;
             if (Game.Player.Character.IsShooting) {
                 Vector3 origin;
-                Entity entity = Function.Call<Entity>(Hash._GET_CURRENT_PED_WEAPON_ENTITY_INDEX, Game.Player.Character.Handle);
                 RaycastResult raycast = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + (Utils.RotationToDirection(GameplayCamera.Rotation) * 500f), IntersectOptions.Everything);
                 if (raycast.DitHitAnything) {
                     origin = Function.Call<Vector3>(Hash.GET_OFFSET_FROM_ENTITY_IN_WORLD_COORDS, Game.Player.Character.Handle, spawnPoint.X, spawnPoint.Y, spawnPoint.Z);
@@ -36,7 +35,6 @@ namespace GTAV_Zombie {
 
         public static void ExplosiveAmmo() {
             if (Game.Player.Character.IsShooting) {
-                Entity entity = Function.Call<Entity>(Hash._GET_CURRENT_PED_WEAPON_ENTITY_INDEX, Game.Player.Character.Handle);
                 RaycastResult raycast = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + (Utils.RotationToDirection(GameplayCamera.Rotation) * 500f), IntersectOptions.Everything);
                 if (raycast.DitHitAnything) {
                     World.AddOwnedExplosion(Game.Player.Character, raycast.HitCoords, ExplosionType.Bullet, 5f, 0f);
@@ -46,7 +44,6 @@ namespace GTAV_Zombie {
 
         public static void FireAmmo() {
             if (Game.Player.Character.IsShooting) {
-                Entity entity = Function.Call<Entity>(Hash._GET_CURRENT_PED_WEAPON_ENTITY_INDEX, Game.Player.Character.Handle);
                 RaycastResult raycast = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + (Utils.RotationToDirection(GameplayCamera.Rotation) * 500f), IntersectOptions.Everything);
                 if (raycast.DitHitAnything) {
                     World.AddOwnedExplosion(Game.Player.Character, new Vector3(raycast.HitCoords.X, raycast.HitCoords.Y, raycast.HitCoords.Z), ExplosionType.Molotov1, 20f, 0f);
@@ -56,11 +53,11 @@ namespace GTAV_Zombie {
 
         public unsafe static void InfiniteAmmo() {
             if (Function.Call<bool>(Hash.IS_WEAPON_VALID, (int)Game.Player.Character.Weapons.Current.Hash)) {
-                int num;
-                if (Function.Call<bool>(Hash.GET_MAX_AMMO, Game.Player.Character.Handle, (int)Game.Player.Character.Weapons.Current.Hash, &num)) {
-                    num = Function.Call<int>(Hash.GET_MAX_AMMO_IN_CLIP, Game.Player.Character.Handle, (int)Game.Player.Character.Weapons.Current.Hash, 1);
-                    if (num > 0) {
-                        Function.Call(Hash.SET_AMMO_IN_CLIP, Game.Player.Character.Handle, (int)Game.Player.Character.Weapons.Current.Hash, num);
+                int maxAmmo;
+                if (Function.Call<bool>(Hash.GET_MAX_AMMO, Game.Player.Character.Handle, (int)Game.Player.Character.Weapons.Current.Hash, &maxAmmo)) {
+                    maxAmmo = Function.Call<int>(Hash.GET_MAX_AMMO_IN_CLIP, Game.Player.Character.Handle, (int)Game.Player.Character.Weapons.Current.Hash, 1);
+                    if (maxAmmo > 0) {
+                        Function.Call(Hash.SET_AMMO_IN_CLIP, Game.Player.Character.Handle, (int)Game.Player.Character.Weapons.Current.Hash, maxAmmo);
                     }
                 }
             }
@@ -68,7 +65,6 @@ namespace GTAV_Zombie {
 
         public static void VanishingAmmo() {
             if (Function.Call<bool>(Hash.IS_PED_SHOOTING, Game.Player.Character.Handle)) {
-                Entity entity = Function.Call<Entity>(Hash._GET_CURRENT_PED_WEAPON_ENTITY_INDEX, Game.Player.Character.Handle);
                 RaycastResult castResult = World.Raycast(GameplayCamera.Position, GameplayCamera.Position + (Utils.RotationToDirection(GameplayCamera.Rotation) * 500f), IntersectOptions.Everything);
                 if (castResult.DitHitAnything) {
                     Function.Call(Hash.REQUEST_NAMED_PTFX_ASSET, "scr_rcbarry2");

@@ -185,10 +185,10 @@ namespace GTAV_Zombie
         /// </summary>
         public void GiveWeapon (WeaponHash weapon, int percentage, bool equip = false)
         {
-            var _playerWeapon = _ped.Weapons.Give(weapon, 0, true, equip);
+            var playerWeapon = _ped.Weapons.Give(weapon, 0, true, equip);
             GiveAmmo(percentage);
 
-            _weapons.Add(new KeyValuePair<WeaponHash, int>(_playerWeapon.Hash, _playerWeapon.Ammo));
+            _weapons.Add(new KeyValuePair<WeaponHash, int>(playerWeapon.Hash, playerWeapon.Ammo));
         }
 
         /// <summary>
@@ -200,11 +200,11 @@ namespace GTAV_Zombie
         {
             var maxAmmo = new OutputArgument();
             Function.Call(Hash.GET_MAX_AMMO, Ped.Handle, (int) Ped.Weapons.Current.Hash, maxAmmo);
-            var newMaxAmmmo = maxAmmo.GetResult<int>() * percentage / 100;
+            var extraAmmo = maxAmmo.GetResult<int>() * percentage / 100;
             var currentAmmo = Function.Call<int>(Hash.GET_AMMO_IN_PED_WEAPON, Ped.Handle, (int) Ped.Weapons.Current.Hash);
             // Ammo is set by ammo type, so every weapon that shares the type sees the new count,
             // which is the old count plus the computed extra.
-            Function.Call(Hash.SET_PED_AMMO_BY_TYPE, Ped.Handle, Function.Call<int>(Hash.GET_PED_AMMO_TYPE_FROM_WEAPON, Ped.Handle, (int) Ped.Weapons.Current.Hash), currentAmmo + newMaxAmmmo);
+            Function.Call(Hash.SET_PED_AMMO_BY_TYPE, Ped.Handle, Function.Call<int>(Hash.GET_PED_AMMO_TYPE_FROM_WEAPON, Ped.Handle, (int) Ped.Weapons.Current.Hash), currentAmmo + extraAmmo);
         }
         /// <summary>
         /// The jet starts 250 units above a random point near the player character and flies to a
@@ -227,8 +227,8 @@ namespace GTAV_Zombie
             // Passes the stored proofs back in unchanged before the missile routine starts.
             SetDamageProofs(_proofs, true);
 
-            var _missile = new Missile();
-            _missile.BeginRoutine();
+            var missile = new Missile();
+            missile.BeginRoutine();
         }
         /// <summary>
         /// Does nothing unless the ped is in a vehicle. It then attaches pairs of spike props, each
@@ -237,8 +237,7 @@ namespace GTAV_Zombie
         /// </summary>
         public bool GiveVehicleArmour()
         {
-            var inVehicle = _ped.IsInVehicle();
-            if (inVehicle)
+            if (_ped.IsInVehicle())
             {
                 // Any spike-model prop within 5 units is taken to mean the armour is already
                 // fitted, which stops a second call from stacking another set.
@@ -348,7 +347,7 @@ namespace GTAV_Zombie
         /// </summary>
         public bool GiveWeaponComponent (WeaponComponent component)
         {
-            var currentWeaponHash = WeaponComponentHash.None;
+            var componentHash = WeaponComponentHash.None;
 
             var currentWeapon = Game.Player.Character.Weapons.Current;
             var type = Helpers.GetWeaponType(currentWeapon);
@@ -381,41 +380,41 @@ namespace GTAV_Zombie
                 if (component == WeaponComponent.ExtendedClip)
                 {
                     if (currentWeapon.Hash == WeaponHash.SNSPistol)
-                        currentWeaponHash = WeaponComponentHash.SNSPistolClip1;
+                        componentHash = WeaponComponentHash.SNSPistolClip1;
                     else if (currentWeapon.Hash == WeaponHash.HeavyPistol
-                    ) currentWeaponHash = WeaponComponentHash.HeavyPistolClip1;
-                    else currentWeaponHash = WeaponComponentHash.HeavyPistolClip1;
+                    ) componentHash = WeaponComponentHash.HeavyPistolClip1;
+                    else componentHash = WeaponComponentHash.HeavyPistolClip1;
                 }
                 else if (component == WeaponComponent.Flashlight)
                 {
-                    currentWeaponHash = WeaponComponentHash.PistolFlashlight;
+                    componentHash = WeaponComponentHash.PistolFlashlight;
                 }
                 else if (component == WeaponComponent.Supressor)
                 {
-                    currentWeaponHash = WeaponComponentHash.PistolSupressor;
+                    componentHash = WeaponComponentHash.PistolSupressor;
                 }
             }
             else if (type == WeaponType.Carbine)
             {
                 if (component == WeaponComponent.Flashlight)
                 {
-                    currentWeaponHash = WeaponComponentHash.AssaultRifleFlashlight;
+                    componentHash = WeaponComponentHash.AssaultRifleFlashlight;
                 }
                 else if (component == WeaponComponent.ExtendedClip)
                 {
-                    currentWeaponHash = WeaponComponentHash.SpecialCarbineClip1;
+                    componentHash = WeaponComponentHash.SpecialCarbineClip1;
                 }
                 else if (component == WeaponComponent.Scope)
                 {
-                    currentWeaponHash = WeaponComponentHash.MediumScope;
+                    componentHash = WeaponComponentHash.MediumScope;
                 }
                 else if (component == WeaponComponent.Supressor)
                 {
-                    currentWeaponHash = WeaponComponentHash.AssaultRifleSupressor;
+                    componentHash = WeaponComponentHash.AssaultRifleSupressor;
                 }
                 else if (component == WeaponComponent.Grip)
                 {
-                    currentWeaponHash = WeaponComponentHash.AssaultRifleGrip;
+                    componentHash = WeaponComponentHash.AssaultRifleGrip;
                 }
             }
             else if (type == WeaponType.Rifle 
@@ -425,52 +424,52 @@ namespace GTAV_Zombie
             {
                 if (component == WeaponComponent.ExtendedClip)
                 {
-                    currentWeaponHash = WeaponComponentHash.SpecialCarbineClip1;
+                    componentHash = WeaponComponentHash.SpecialCarbineClip1;
                 }
                 else if (component == WeaponComponent.Flashlight)
                 {
-                    currentWeaponHash = WeaponComponentHash.AssaultRifleFlashlight;
+                    componentHash = WeaponComponentHash.AssaultRifleFlashlight;
                 }
                 else if (component == WeaponComponent.Supressor)
                 {
                     // The pump shotgun gets its own suppressor hash, and the other weapons in this
                     // group share the assault rifle one.
                     if (currentWeapon.Hash == WeaponHash.PumpShotgun)
-                        currentWeaponHash = WeaponComponentHash.UnknownSupressor;
-                    else currentWeaponHash = WeaponComponentHash.AssaultRifleSupressor; 
+                        componentHash = WeaponComponentHash.UnknownSupressor;
+                    else componentHash = WeaponComponentHash.AssaultRifleSupressor; 
                 }
                 else if (component == WeaponComponent.Grip)
                 {
-                    currentWeaponHash = WeaponComponentHash.AssaultRifleGrip;
+                    componentHash = WeaponComponentHash.AssaultRifleGrip;
                 }
                 else if (component == WeaponComponent.Scope)
                 {
                     // Scope size depends on the exact weapon, and any weapon not listed keeps the
                     // None hash.
                     if (currentWeapon.Hash == WeaponHash.AdvancedRifle)
-                        currentWeaponHash = WeaponComponentHash.SmallScope;
+                        componentHash = WeaponComponentHash.SmallScope;
                     else if (currentWeapon.Hash == WeaponHash.MG || currentWeapon.Hash == WeaponHash.CombatMG)
-                        currentWeaponHash = WeaponComponentHash.MediumScope;
+                        componentHash = WeaponComponentHash.MediumScope;
                     else if (currentWeapon.Hash == WeaponHash.MarksmanRifle)
-                        currentWeaponHash = WeaponComponentHash.LargeScope;
+                        componentHash = WeaponComponentHash.LargeScope;
                     else if (currentWeapon.Hash == WeaponHash.AssaultRifle || currentWeapon.Hash == WeaponHash.AssaultSMG)
-                        currentWeaponHash = WeaponComponentHash.MacroScope; 
+                        componentHash = WeaponComponentHash.MacroScope; 
                 }
             }
             else if (type == WeaponType.Sniper)
             {
                 if (component == WeaponComponent.Supressor)
                 {
-                    currentWeaponHash = WeaponComponentHash.AssaultRifleSupressor2;
+                    componentHash = WeaponComponentHash.AssaultRifleSupressor2;
                 }
                 else if (component == WeaponComponent.Scope)
                 {
-                    currentWeaponHash = WeaponComponentHash.LargeScope;
+                    componentHash = WeaponComponentHash.LargeScope;
                 }
             }
 
-            Function.Call(Hash.GIVE_WEAPON_COMPONENT_TO_PED, Ped.Handle, (int) currentWeapon.Hash, (int) currentWeaponHash);
-            if(Function.Call<bool>(Hash.HAS_PED_GOT_WEAPON_COMPONENT, Ped.Handle, (int) currentWeapon.Hash, (int)currentWeaponHash))
+            Function.Call(Hash.GIVE_WEAPON_COMPONENT_TO_PED, Ped.Handle, (int) currentWeapon.Hash, (int) componentHash);
+            if(Function.Call<bool>(Hash.HAS_PED_GOT_WEAPON_COMPONENT, Ped.Handle, (int) currentWeapon.Hash, (int)componentHash))
             {
                 return true;
             }

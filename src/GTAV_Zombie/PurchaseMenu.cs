@@ -13,10 +13,10 @@ namespace GTAV_Zombie {
 
     public class PurchaseMenu<T> : UIMenu {
 
-        Type t;
+        Type itemType;
 
         public PurchaseMenu(T item, string name, int cost) : base($"Purchase Item", name,new System.Drawing.Point(20,10)) {
-            t = typeof(T);
+            itemType = typeof(T);
             UIMenuItem yes = new UIMenuItem("Yes");
             yes.SetRightBadge(UIMenuItem.BadgeStyle.Tick);
             yes.Activated += (x, y) => CompletePurchase(item, cost);
@@ -29,12 +29,12 @@ namespace GTAV_Zombie {
         }
 
         public void CompletePurchase(T item, int cost) {
-            if (t == typeof(WeaponHash)) { PurchaseWeapon((WeaponHash)(object) item, cost); }
-            else if (t == typeof(WeaponComponent)) { PurchaseWeaponComponent((WeaponComponent)(object) item, cost); }
-            else if (t == typeof(Airdrop)) { PurchaseAirdrop(cost); }
-            else if (t == typeof(Missile)) { PurchaseMissile(cost); }
-            else if (t == typeof(Vehicle)) { PurchaseVehicleArmour(cost); }
-            else if (t == typeof(Loot)) {
+            if (itemType == typeof(WeaponHash)) { PurchaseWeapon((WeaponHash)(object) item, cost); }
+            else if (itemType == typeof(WeaponComponent)) { PurchaseWeaponComponent((WeaponComponent)(object) item, cost); }
+            else if (itemType == typeof(Airdrop)) { PurchaseAirdrop(cost); }
+            else if (itemType == typeof(Missile)) { PurchaseMissile(cost); }
+            else if (itemType == typeof(Vehicle)) { PurchaseVehicleArmour(cost); }
+            else if (itemType == typeof(Loot)) {
                 LootType type = ((Loot)(object)item).Type;
                 switch (type) {
                     case LootType.Health:
@@ -61,11 +61,11 @@ namespace GTAV_Zombie {
 
 
         private void PurchaseWeaponComponent(WeaponComponent type, int cost) {
-            Player p = CurrentGame.Players.Find((Player item) => item.Ped == Game.Player.Character);
-            if (p.Balance >= cost) {
-                bool success = p.GiveWeaponComponent(type);
+            Player player = CurrentGame.Players.Find((Player item) => item.Ped == Game.Player.Character);
+            if (player.Balance >= cost) {
+                bool success = player.GiveWeaponComponent(type);
                 if (success) {
-                    p.RemoveFromBalance(cost);
+                    player.RemoveFromBalance(cost);
                     UI.ShowSubtitle($"~r~-{cost}");
                 } else { UI.ShowSubtitle("Attachment not available"); }
             } else {

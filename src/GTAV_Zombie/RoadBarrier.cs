@@ -58,8 +58,7 @@ namespace GTAV_Zombie
             {
                 if (Utils.GetRandomItem(Enumerable.Range(1, 1000)) > 700)
                 {
-                    var pos = _vehicle.Position;
-                    _vehicle = Create(pos);
+                    _vehicle = Create(_vehicle.Position);
                 }
 
                 var closestVehicleNode = Scripts.GetClosestVehicleNode(Game.Player.Character.Position + Game.Player.Character.ForwardVector * 200f);

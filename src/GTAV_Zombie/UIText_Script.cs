@@ -19,20 +19,20 @@ namespace GTAV_Zombie
         {
             // Shifts the text left in proportion to screen width: at 1920 wide, -0.0045 * 1920 =
             // -8.64, which truncates to -8, so x = 224.
-            float l = -0.0045f;
-            l *= Game.ScreenResolution.Width;
+            float xOffset = -0.0045f;
+            xOffset *= Game.ScreenResolution.Width;
 
             var cashText = string.Format("Cash ~g~{0}", GTAV_Zombie.CurrentGame.MainPlayer.Balance);
-            var roundText = GTAV_Zombie.CurrentGame.CurrentRound;
+            var round = GTAV_Zombie.CurrentGame.CurrentRound;
 
             if (GTAV_Zombie.UserConfig.CashHUD)
             {
-                var money = new GTA.UIText(cashText, new Point((int)l + 232, 661), 0.5f, Color.White, GTA.Font.Monospace, false);
+                var money = new GTA.UIText(cashText, new Point((int)xOffset + 232, 661), 0.5f, Color.White, GTA.Font.Monospace, false);
                 money.Draw();
             }
             if (GTAV_Zombie.UserConfig.RoundCounter)
             {
-                var rounds = new GTA.UIText(string.Format("Round ~r~{0}", roundText), new Point((int)l + 232, 681), 0.5f, Color.White, GTA.Font.Monospace, false);
+                var rounds = new GTA.UIText(string.Format("Round ~r~{0}", round), new Point((int)xOffset + 232, 681), 0.5f, Color.White, GTA.Font.Monospace, false);
                 rounds.Draw();
             }
         }

@@ -132,7 +132,7 @@ namespace GTAV_Zombie
             ApplyPedDamage(ped);
             ApplyPedDMGDecal(ped);
 
-            if ((int)_weapon != -1569615261)
+            if (_weapon != WeaponHash.Unarmed)
             {
                 ped.Weapons.Give(_weapon, 10, true, true);
                 GiveAmmo(100);
@@ -143,10 +143,10 @@ namespace GTAV_Zombie
         {
             if (_ped.IsDead)
             {
-                var mKiller = new Ped(Function.Call<int>(Hash.GET_PED_SOURCE_OF_DEATH, _ped.Handle));
-                var k = players.Find(item => mKiller.Handle == item.Ped.Handle);
+                var killerPed = new Ped(Function.Call<int>(Hash.GET_PED_SOURCE_OF_DEATH, _ped.Handle));
+                var player = players.Find(item => killerPed.Handle == item.Ped.Handle);
 
-                killer = k ?? new Player(0);
+                killer = player ?? new Player(0);
                 return;
             }
 
@@ -201,7 +201,7 @@ namespace GTAV_Zombie
                 }
             }
 
-            var t = _target.Position;
+            var position = _target.Position;
 
             if (_target.IsInVehicle())
             {
@@ -218,8 +218,8 @@ namespace GTAV_Zombie
                         if (_ped.Position.DistanceTo(_target.Position) > 70f)
                         {
                             _ped.IsVisible = false;
-                            t += _target.ForwardVector * _target.CurrentVehicle.CurrentRPM * 200f;
-                            var z = Scripts.GetClosestVehicleNode_CheckLOS(t, _ped, GTAV_Zombie.CurrentGame.Players);
+                            position += _target.ForwardVector * _target.CurrentVehicle.CurrentRPM * 200f;
+                            Scripts.GetClosestVehicleNode_CheckLOS(position, _ped, GTAV_Zombie.CurrentGame.Players);
                             _ped.IsVisible = true;
                             GoToTarget(_ped, _target, _fastMovement);
 
@@ -342,8 +342,8 @@ namespace GTAV_Zombie
             var roll = Utils.GetRandomItem(
                 Enumerable.Range(1, 1000)
                           .ToList());
-            var fm = roll < GTAV_Zombie.CurrentGame.CurrentRound*70;
-            GoToTarget(ped, target, _fastMovement = fm);
+            var fast = roll < GTAV_Zombie.CurrentGame.CurrentRound*70;
+            GoToTarget(ped, target, _fastMovement = fast);
 
             Function.Call(Hash.SET_PED_KEEP_TASK, ped.Handle, true);
         }
@@ -367,12 +367,12 @@ namespace GTAV_Zombie
         {
             var outArgs = new OutputArgument();
             Function.Call(Hash.GET_MAX_AMMO, _ped.Handle, (int) _ped.Weapons.Current.Hash, outArgs);
-            var max = outArgs.GetResult<int>()*percentage/100;
+            var extraAmmo = outArgs.GetResult<int>()*percentage/100;
             var current = Function.Call<int>(Hash.GET_AMMO_IN_PED_WEAPON, _ped.Handle, (int) _ped.Weapons.Current.Hash);
             Function.Call(Hash.SET_PED_AMMO_BY_TYPE, _ped.Handle,
                           Function.Call<int>(Hash.GET_PED_AMMO_TYPE_FROM_WEAPON,
                                              _ped.Handle, (int)_ped.Weapons.Current.Hash),
-                          current + max);
+                          current + extraAmmo);
         }
 
         public void SetNoCollisionEntity(IEnumerable<Ped> entities, bool toggle)

@@ -127,23 +127,23 @@ namespace GTAV_Zombie
                 else
                     UpdateZombiesforRound();
 
-                Player p = null;
+                Player killer = null;
 
                 for (int index = zombiesAlive.Count - 1; index > -1; index--)
                 {
-                    zombiesAlive[index].Update(ref players, out p);
+                    zombiesAlive[index].Update(ref players, out killer);
 
                     if (zombiesAlive[index].IsDead)
                     {
-                        if (p != null && p.Ped.Handle != 0)
+                        if (killer != null && killer.Ped.Handle != 0)
                         {
                             OutputArgument boneout = new OutputArgument();
                             if (Function.Call<bool>(Hash.GET_PED_LAST_DAMAGE_BONE, zombiesAlive[index].Ped.Handle, boneout)
-                                && boneout.GetResult<int>() == 31086)
+                                && boneout.GetResult<int>() == (int)Bone.SKEL_Head)
                             {
-                                p.AddToHeadshots(1);
+                                killer.AddToHeadshots(1);
                             }
-                            RegisterKill(p, zombiesAlive[index]);
+                            RegisterKill(killer, zombiesAlive[index]);
                         }
                         zombiesDead.Add(zombiesAlive[index]);
                         zombiesAlive.Remove(zombiesAlive[index]);
@@ -308,9 +308,9 @@ namespace GTAV_Zombie
 
             for (int counter = GameObjects.SpawnedLoot.Count - 1; counter > -1; counter--)
             {
-                bool b;
-                GameObjects.SpawnedLoot[counter].UpdateStatus(out b);
-                if (!b)
+                bool exists;
+                GameObjects.SpawnedLoot[counter].UpdateStatus(out exists);
+                if (!exists)
                 {
                     UIText.Clear();
                     GameObjects.SpawnedLoot.RemoveAt(counter);
@@ -324,9 +324,9 @@ namespace GTAV_Zombie
 
             for (int counter = GameObjects.SpawnedMoneyDrops.Count - 1; counter > -1; counter--)
             {
-                bool b;
-                GameObjects.SpawnedMoneyDrops[counter].UpdateStatus(out b);
-                if (!b)
+                bool exists;
+                GameObjects.SpawnedMoneyDrops[counter].UpdateStatus(out exists);
+                if (!exists)
                 {
                     GameObjects.SpawnedMoneyDrops.RemoveAt(counter);
                 }
@@ -340,9 +340,9 @@ namespace GTAV_Zombie
 
             for (int counter = GameObjects.SpawnedAirdrops.Count - 1; counter > -1; counter--)
             {
-                bool b;
-                GameObjects.SpawnedAirdrops[counter].UpdateStatus(out b);
-                if (!b && GameObjects.SpawnedAirdrops[counter].PickedUp)
+                bool exists;
+                GameObjects.SpawnedAirdrops[counter].UpdateStatus(out exists);
+                if (!exists && GameObjects.SpawnedAirdrops[counter].PickedUp)
                 {
                     UIText.Clear();
                     GameObjects.SpawnedAirdrops.RemoveAt(counter);
@@ -357,9 +357,9 @@ namespace GTAV_Zombie
 
             for (int counter = GameObjects.SpawnedMissiles.Count - 1; counter > -1; counter--)
             {
-                bool b;
-                GameObjects.SpawnedMissiles[counter].UpdateStatus(out b);
-                if (!b)
+                bool exists;
+                GameObjects.SpawnedMissiles[counter].UpdateStatus(out exists);
+                if (!exists)
                 {
                     GameObjects.SpawnedMissiles.RemoveAt(counter);
                 }
@@ -387,9 +387,9 @@ namespace GTAV_Zombie
                     if (randomness > 960)
                     {
                         var type = Utils.GetRandomItem<LootType>(LootType.Armour);
-                        Vector3 heli = Scripts.GetRandomPositionFromEntity(Game.Player.Character) + new Vector3(0, 0, 250);
+                        Vector3 start = Scripts.GetRandomPositionFromEntity(Game.Player.Character) + new Vector3(0, 0, 250);
                         Vector3 dest = Game.Player.Character.Position;
-                        var jet = new AmbientJet(heli, dest);
+                        var jet = new AmbientJet(start, dest);
 
                         jet.SetupAirdropInventory(new List<Loot>() { new Loot(type)});
                     }

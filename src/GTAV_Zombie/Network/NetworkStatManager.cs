@@ -33,7 +33,7 @@ namespace GTAV_Zombie.Network
             if (!StatServiceInitialized) return;
             try
             {
-                var taskId = await service.UpdatePlayerStatAsync(uid, "totalKills", value);
+                await service.UpdatePlayerStatAsync(uid, "totalKills", value);
             }
             catch { }
         }
@@ -43,7 +43,7 @@ namespace GTAV_Zombie.Network
             if (!StatServiceInitialized) return;
             try
             {
-                var taskId = await service.UpdatePlayerStatAsync(uid, "totalHeadshots", value);
+                await service.UpdatePlayerStatAsync(uid, "totalHeadshots", value);
             }
             catch { }
         }
@@ -53,7 +53,7 @@ namespace GTAV_Zombie.Network
             if (!StatServiceInitialized) return;
             try
             {
-                var taskId = await service.SetPlayerStatAsync(uid, "bestRound", value);
+                await service.SetPlayerStatAsync(uid, "bestRound", value);
                 BestRound = value;
             }
             catch { }
@@ -64,7 +64,7 @@ namespace GTAV_Zombie.Network
             if (!StatServiceInitialized) return;
             try
             {
-                var taskId = await service.SetPlayerStatAsync(uid, "bestKills", value);
+                await service.SetPlayerStatAsync(uid, "bestKills", value);
             }
             catch { }
         }
@@ -74,7 +74,7 @@ namespace GTAV_Zombie.Network
             if (!StatServiceInitialized) return;
             try
             {
-                var taskId = await service.SetPlayerStatAsync(uid, "bestHeadshots", value);
+                await service.SetPlayerStatAsync(uid, "bestHeadshots", value);
             }
             catch { }
         }
