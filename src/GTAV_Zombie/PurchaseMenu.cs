@@ -13,10 +13,7 @@ namespace GTAV_Zombie {
 
     public class PurchaseMenu<T> : UIMenu {
 
-        Type itemType;
-
         public PurchaseMenu(T item, string name, int cost) : base($"Purchase Item", name,new System.Drawing.Point(20,10)) {
-            itemType = typeof(T);
             UIMenuItem yes = new UIMenuItem("Yes");
             yes.SetRightBadge(UIMenuItem.BadgeStyle.Tick);
             yes.Activated += (x, y) => CompletePurchase(item, cost);
@@ -29,12 +26,12 @@ namespace GTAV_Zombie {
         }
 
         public void CompletePurchase(T item, int cost) {
-            if (itemType == typeof(WeaponHash)) { PurchaseWeapon((WeaponHash)(object) item, cost); }
-            else if (itemType == typeof(WeaponComponent)) { PurchaseWeaponComponent((WeaponComponent)(object) item, cost); }
-            else if (itemType == typeof(Airdrop)) { PurchaseAirdrop(cost); }
-            else if (itemType == typeof(Missile)) { PurchaseMissile(cost); }
-            else if (itemType == typeof(Vehicle)) { PurchaseVehicleArmour(cost); }
-            else if (itemType == typeof(Loot)) {
+            if (typeof(T) == typeof(WeaponHash)) { PurchaseWeapon((WeaponHash)(object) item, cost); }
+            else if (typeof(T) == typeof(WeaponComponent)) { PurchaseWeaponComponent((WeaponComponent)(object) item, cost); }
+            else if (typeof(T) == typeof(Airdrop)) { PurchaseAirdrop(cost); }
+            else if (typeof(T) == typeof(Missile)) { PurchaseMissile(cost); }
+            else if (typeof(T) == typeof(Vehicle)) { PurchaseVehicleArmour(cost); }
+            else if (typeof(T) == typeof(Loot)) {
                 LootType type = ((Loot)(object)item).Type;
                 switch (type) {
                     case LootType.Health:

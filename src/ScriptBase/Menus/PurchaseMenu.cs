@@ -12,10 +12,8 @@ namespace ScriptBase.Menus
 {
     public class PurchaseMenu<T> : UIMenu
     {
-        Type itemType;
         public PurchaseMenu(T item, string name, int cost) : base("Purchase Item", name, new System.Drawing.Point(20, 10))
         {
-            itemType = typeof(T);
             UIMenuItem menuItem = new UIMenuItem("Yes");
             menuItem.SetRightBadge(BadgeStyle.Tick);
             menuItem.Activated += delegate (UIMenu x, UIMenuItem y)
@@ -33,17 +31,17 @@ namespace ScriptBase.Menus
         }
         public void CompletePurchase(T item, int cost)
         {
-            if (itemType == typeof(WeaponHash))
+            if (typeof(T) == typeof(WeaponHash))
                 PurchaseWeapon((WeaponHash)(object)item, cost);
-            else if (itemType == typeof(WeaponComponent))
+            else if (typeof(T) == typeof(WeaponComponent))
                 PurchaseWeaponComponent((WeaponComponent)(object)item, cost);
-            else if (itemType == typeof(Airdrop))
+            else if (typeof(T) == typeof(Airdrop))
                 PurchaseAirdrop(cost);
-            else if (itemType == typeof(Missile))
+            else if (typeof(T) == typeof(Missile))
                 PurchaseMissile(cost);
-            else if (itemType == typeof(Vehicle))
+            else if (typeof(T) == typeof(Vehicle))
                 PurchaseVehicleArmour(cost);
-            else if (itemType == typeof(Loot))
+            else if (typeof(T) == typeof(Loot))
             {
                 LootType lootType = ((Loot)(object)item).Type;
                 if (lootType == LootType.Health)
