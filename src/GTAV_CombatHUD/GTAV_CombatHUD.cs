@@ -228,9 +228,9 @@ namespace GTAV_CombatHUD
         }
 
         /// <summary>
-        /// Needs an existing instance, because the list and externalTimer are created in the constructor.
-        /// The text is anchored at the head bone's coordinates, and Draw collapses it with the
-        /// other external rewards.
+        /// Needs an existing instance, because the list and externalTimer are created in the
+        /// constructor. The text is anchored at the head bone's coordinates, and Draw collapses it
+        /// with the other external rewards.
         /// </summary>
         public static void AddActiveReward(string text, Color color, Ped ped, string subtitle = null)
         {
